@@ -202,7 +202,7 @@ public class ControllerSantaClaus_1 : MonoBehaviour
 		// Set canvas group
 		cgImagesBack = GameObject.Find(IMAGES_BACKGROUND).GetComponent<CanvasGroup>();	
 		// The photo panel starts hidden and is faded in only by StartShowImagesBackground_CO.
-		Utils.ShowGC(cgImagesBack, false, false, false);
+		Utils.ShowCG(cgImagesBack, false, false, false);
 		
 		// Set images
 		imageBackground = GameObject.Find(IMAGES_BACKGROUND).GetComponent<Image>();	
@@ -297,11 +297,11 @@ public class ControllerSantaClaus_1 : MonoBehaviour
 			// Change image
 			imageBackground.overrideSprite = listImgs[i];
 			// Show the image
-			Utils.ShowGC(cgImagesBack, true, true, false);
+			Utils.ShowCG(cgImagesBack, true, true, false);
 			// Each photo is shown for 2.5 s and then hidden for 0.5 s, so one photo cycle is 3 s.
 			yield return new WaitForSeconds(2.5f);
 			// Hide the image
-			Utils.ShowGC(cgImagesBack, false, true, false);
+			Utils.ShowCG(cgImagesBack, false, true, false);
 			yield return new WaitForSeconds(0.5f);
 			// Index
 			if(i == listImgs.Count-1)

@@ -242,7 +242,7 @@ public class ControllerSantaClaus_2 : MonoBehaviour
 		GameObject.Find(MANNEKEN_PIS).transform.localScale = Utils.GetScale(1e-07f);
 		// The photo panel starts hidden, and ShowImages fades it in later.
 		cgImagesBack = GameObject.Find(IMAGES_BACKGROUND).GetComponent<CanvasGroup>();	
-		Utils.ShowGC(cgImagesBack, false, false, false);
+		Utils.ShowCG(cgImagesBack, false, false, false);
 		// Set images
 		imageBackground = GameObject.Find(IMAGES_BACKGROUND).GetComponent<Image>();	
 		// Set other GameObjects and Scripts	
@@ -339,10 +339,10 @@ public class ControllerSantaClaus_2 : MonoBehaviour
 			// Change image
 			imageBackground.overrideSprite = ControllerARPresentation.GetInstance().GetSprite(i + "");
 			// Show the image
-			Utils.ShowGC(cgImagesBack, true, true, false);
+			Utils.ShowCG(cgImagesBack, true, true, false);
 			yield return new WaitForSeconds(2.5f);
 			// Hide the image
-			Utils.ShowGC(cgImagesBack, false, true, false);
+			Utils.ShowCG(cgImagesBack, false, true, false);
 			yield return new WaitForSeconds(0.5f);
 			// Logs the number of sprites on every photo cycle.
 			Debug.LogWarning(ControllerARPresentation.GetInstance().GetLengthSprites());

@@ -160,7 +160,7 @@ public class ControllerSantaClaus_3 : MonoBehaviour {
 	private void LoadComponents () {
 		imageBackground = GameObject.Find (IMAGES_BACKGROUND).GetComponent<Image> ();
 		cgImagesBack = GameObject.Find (IMAGES_BACKGROUND).GetComponent<CanvasGroup> ();
-		Utils.ShowGC (cgImagesBack, false, false);
+		Utils.ShowCG (cgImagesBack, false, false);
 		envelopeGO = GameObject.Find (ENVELOPE);
 		santaGO = GameObject.Find (SANTA_CLAUS);
 		santaBehav = santaGO.GetComponent<SantaClausBehaviour> ();
@@ -184,9 +184,9 @@ public class ControllerSantaClaus_3 : MonoBehaviour {
 		int count = 0;
 		while (showImagesBackground) {
 			imageBackground.overrideSprite = ControllerARPresentation.GetInstance ().GetSprite (count + "");
-			Utils.ShowGC (cgImagesBack, true, true);
+			Utils.ShowCG (cgImagesBack, true, true);
 			yield return new WaitForSeconds (2.5f);
-			Utils.ShowGC (cgImagesBack, false, true);
+			Utils.ShowCG (cgImagesBack, false, true);
 			yield return new WaitForSeconds (0.5f);
 			// If GetLengthSprites returns 0, count never equals -1 and keeps rising without
 			// wrapping.

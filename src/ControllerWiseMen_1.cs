@@ -256,8 +256,8 @@ public class ControllerWiseMen_1 : MonoBehaviour
         ShowParticleSystems(true);
 
         AudioManager.GetInstance().PlayAudioByKey("Speaker", "WiseMen_Estambul", false, false, 0.1f, 3.0f);
-        AudioManager.GetInstance().PlayAudioByKey("Portal", "Portal", loop: true, fadeIn: 0.1f, fadeOut: 3.0f);
-        AudioManager.GetInstance().PlayAudioByKey("Music", "Music", loop: true, increaseVolume: true, fadeIn: 0.1f, fadeOut: 3.0f);
+        AudioManager.GetInstance().PlayAudioByKey("Portal", "Portal", loop: true, finalVolume: 0.1f, timeFade: 3.0f);
+        AudioManager.GetInstance().PlayAudioByKey("Music", "Music", loop: true, withFade: true, finalVolume: 0.1f, timeFade: 3.0f);
 
         NextState();
     }

@@ -200,7 +200,7 @@ public class ControllerWiseMen_2 : MonoBehaviour
         // Portal particles are turned off here, and this scene never turns them on.
         ShowParticleSystems(false);
 
-        AudioManager.GetInstance().PlayAudioByKey("Music", "Music", loop: true, increaseVolume: true, fadeIn: 0.1f, fadeOut: 3.0f);
+        AudioManager.GetInstance().PlayAudioByKey("Music", "Music", loop: true, withFade: true, finalVolume: 0.1f, timeFade: 3.0f);
 
         foreach (GameObject g in GameObject.FindGameObjectsWithTag("Model3D"))
         {

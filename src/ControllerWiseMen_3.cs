@@ -333,7 +333,7 @@ public class ControllerWiseMen_3 : MonoBehaviour
 
     IEnumerator StartState_0_CO()
     {
-        AudioManager.GetInstance().PlayAudioByKey("Music", "Music", loop: true, increaseVolume: true, fadeIn: 0.1f, fadeOut: 3.0f);
+        AudioManager.GetInstance().PlayAudioByKey("Music", "Music", loop: true, withFade: true, finalVolume: 0.1f, timeFade: 3.0f);
 
         foreach (GameObject g in GameObject.FindGameObjectsWithTag("Model3D"))
         {
@@ -348,7 +348,7 @@ public class ControllerWiseMen_3 : MonoBehaviour
 
         ShowParticleSystems(true);
 
-        AudioManager.GetInstance().PlayAudioByKey("Portal", "Portal", loop: true, fadeIn: 0.1f, fadeOut: 3.0f);
+        AudioManager.GetInstance().PlayAudioByKey("Portal", "Portal", loop: true, finalVolume: 0.1f, timeFade: 3.0f);
 
         yield return new WaitForSeconds(1.0f);
 

@@ -150,7 +150,7 @@ public class ControllerWiseMen_4 : MonoBehaviour
             Debug.LogWarning(string.Empty);
         }
         // Hidden at load; the slideshow fades it in later.
-        Utils.ShowGC(cgImagesBack, false, false, false);
+        Utils.ShowCG(cgImagesBack, false, false, false);
 
 
         eiffelGO = GameObject.Find(EIFFEL_TOWER);
@@ -207,9 +207,9 @@ public class ControllerWiseMen_4 : MonoBehaviour
         {
             Debug.LogWarning("value => " + i);
             imageBackground.overrideSprite = ControllerARPresentation.GetInstance().GetSprite(i + string.Empty);
-            Utils.ShowGC(cgImagesBack, true, true);
+            Utils.ShowCG(cgImagesBack, true, true);
             yield return new WaitForSeconds(2.5f);
-            Utils.ShowGC(cgImagesBack, false, true);
+            Utils.ShowCG(cgImagesBack, false, true);
             yield return new WaitForSeconds(0.5f);
 
             // Wraps after index 4, so exactly five sprites are needed.
@@ -320,7 +320,7 @@ public class ControllerWiseMen_4 : MonoBehaviour
     private IEnumerator ShowCamel_CO(int index, float timeWait)
     {
         yield return new WaitForSeconds(timeWait);
-        ControllerCamels.GetInstance().Show(index);
+        ControllerCamels.GetInstance().Show(index, true, true);
         yield return new WaitForSeconds(TIME_ANIM_HEART);
         ControllerCamels.GetInstance().WalkDistance(index, 4f);
     }

@@ -228,7 +228,7 @@ public class ControllerWiseMen_5 : MonoBehaviour
     private IEnumerator ShowCamel_CO(int index, float timeWait)
     {
         yield return new WaitForSeconds(timeWait);
-        ControllerCamels.GetInstance().Show(index);
+        ControllerCamels.GetInstance().Show(index, true, true);
         yield return new WaitForSeconds(TIME_ANIM_FIRE);
         // The camels walk 6 units in this scene.
         ControllerCamels.GetInstance().WalkDistance(index, 6f);

@@ -1,0 +1,7 @@
+//! Direcciones de un gesto de deslizamiento.
+public enum SwipeDirection {
+	UP,
+	DOWN,
+	LEFT,
+	RIGHT
+}
