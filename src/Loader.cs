@@ -31,11 +31,11 @@ public class Loader {
 			}
 		}
 		
-		return BASE_URL + platform + nameAB;
+		return PlayerPrefs.GetString("BASE_URL", BASE_URL) + platform + nameAB;
 	}
 
 	public static IEnumerator CheckInternetConnection(Action<bool> action) {
-		wwwRequest = new UnityWebRequest(SAMPLE_WEB);
+		wwwRequest = new UnityWebRequest(PlayerPrefs.GetString("SAMPLE_WEB", SAMPLE_WEB));
 		yield return wwwRequest.Send();
 
 		if(wwwRequest.isHttpError || wwwRequest.isNetworkError) {
@@ -58,7 +58,7 @@ public class Loader {
 	}
 
 	public static IEnumerator DownloadAssetbundleFromURLPath(Action finishAction = null){
-		if (Utils.NAME_SCENE_COMPS == null || Utils.NAME_SCENE_COMPS.Equals(string.Empty)) {
+		if (Utils.NAME_SCENE_COMPS != null && !Utils.NAME_SCENE_COMPS.Equals(string.Empty)) {
 			SetNameElementToLoad_InScene (I18n.GetInstance().Translate(Utils.NAME_SCENE_COMPS));
 		}
 
@@ -84,6 +84,7 @@ public class Loader {
 			SetInfoProcess_InScene(I18n.GetInstance().Translate("ML_ErrorConnection"));
 			yield return new WaitForSeconds(TIME_SHOW_ERROR);
 			BackPreviousSceneFromDownload();
+			yield break;
 		} else {
 			// write to a file
 			File.WriteAllBytes(Utils.PATH_ASSETBUNDLES + Utils.ASSETBUNDLE_DOWNLOAD, wwwRequest.downloadHandler.data);
@@ -116,7 +117,7 @@ public class Loader {
 
 	public static IEnumerator GetAssetBundleFromURLPath(bool persistent){
 		Debug.LogWarning("GetAssetBundleFromURLPath => persistente=" + persistent);
-		if (Utils.NAME_SCENE_COMPS == null || Utils.NAME_SCENE_COMPS.Equals(string.Empty)) {
+		if (Utils.NAME_SCENE_COMPS != null && !Utils.NAME_SCENE_COMPS.Equals(string.Empty)) {
 			SetNameElementToLoad_InScene (I18n.GetInstance().Translate(Utils.NAME_SCENE_COMPS));
 		}
 

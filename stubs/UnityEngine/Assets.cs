@@ -129,14 +129,20 @@ namespace UnityEngine
 		/// <summary>Builds the objects as an asset, outside the scene: Instantiate puts a copy in the scene.</summary>
 		public static GameObject Parse(string text) => Build(text, true);
 
-		/// <summary>Host: builds the objects in the current scene and returns the root.</summary>
+		/// <summary>Host: builds the objects in the current scene, where a line without '/' starts another root; returns the first root.</summary>
 		public static GameObject Create(string text) {
-			GameObject root = Build(text, false);
-			EngineHost.Activate(root);
-			return root;
+			List<GameObject> roots = new List<GameObject>();
+			EngineHost.building = true;
+			try {
+				Build(text, false, roots);
+			} finally {
+				EngineHost.building = false;
+			}
+			foreach (GameObject go in roots) EngineHost.Activate(go, false);
+			return roots[0];
 		}
 
-		private static GameObject Build(string text, bool asset) {
+		private static GameObject Build(string text, bool asset, List<GameObject> roots = null) {
 			GameObject root = null;
 			Dictionary<string, GameObject> byPath = new Dictionary<string, GameObject>();
 			foreach (string raw in text.Split('\n')) {
@@ -146,7 +152,8 @@ namespace UnityEngine
 				int slash = path.LastIndexOf('/');
 				GameObject go = new GameObject(path.Substring(slash + 1), asset);
 				if (root == null) root = go;
-				else go.transform.SetParent(byPath[path.Substring(0, slash)].transform, false);
+				if (slash > 0) go.transform.SetParent(byPath[path.Substring(0, slash)].transform, false);
+				else roots?.Add(go);
 				byPath[path] = go;
 				foreach (string comp in words.Skip(1)) go.AddComponent(FindType(comp));
 			}
@@ -156,12 +163,15 @@ namespace UnityEngine
 		private static Type FindType(string name) {
 			if (types == null) {
 				types = new Dictionary<string, Type>();
+				// The scripts' assembly may not be loaded yet: load those beside this one.
+				foreach (string dll in Directory.GetFiles(AppContext.BaseDirectory, "*.dll")) {
+					try { System.Reflection.Assembly.Load(System.Reflection.AssemblyName.GetAssemblyName(dll)); } catch (Exception) { }
+				}
 				foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies())
 					foreach (Type t in SafeTypes(a))
 						if (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !types.ContainsKey(t.Name)) types[t.Name] = t;
 			}
 			if (types.TryGetValue(name, out Type found)) return found;
-			types = null;
 			throw new ArgumentException("Prefab: unknown component type <" + name + ">");
 		}
 

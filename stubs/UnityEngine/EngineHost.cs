@@ -22,6 +22,7 @@ namespace UnityEngine
 		internal static List<Object> toDestroy = new List<Object>();
 		internal static int frame;
 		internal static string pendingScene;
+		internal static bool building;
 		private static Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
 		/// <summary>Length of one simulated frame in seconds.</summary>
@@ -29,6 +30,7 @@ namespace UnityEngine
 
 		/// <summary>Forgets every object, scene, setting, input and clock: a fresh engine for the next test.</summary>
 		public static void Reset() {
+			foreach (GameObject go in objects.ToList()) DestroyTree(go);
 			objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); toDestroy.Clear();
 			frame = 0; pendingScene = null;
 			Time.time = Time.deltaTime = 0;
@@ -109,7 +111,7 @@ namespace UnityEngine
 		internal static void Added(Component c) {
 			if (c is MonoBehaviour b) {
 				behaviours.Add(b);
-				if (b.gameObject.activeInHierarchy) Wake(b);
+				if (b.gameObject.activeInHierarchy && !building) Wake(b);
 			}
 		}
 
@@ -119,11 +121,12 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void Activate(GameObject go) {
+		// Wakes the behaviours of an object that is now active; 'enable' when it has just been switched on.
+		internal static void Activate(GameObject go, bool enable) {
 			if (!go.activeInHierarchy) return;
 			foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour>().ToList())
-				if (!b.awoken) Wake(b); else if (b.enabled) Send(b, "OnEnable");
-			foreach (Transform child in go.transform.children.ToList()) Activate(child.gameObject);
+				if (!b.awoken) Wake(b); else if (enable && b.enabled) Send(b, "OnEnable");
+			foreach (Transform child in go.transform.children.ToList()) Activate(child.gameObject, enable);
 		}
 
 		private static void Wake(MonoBehaviour b) {

@@ -74,7 +74,7 @@ namespace UnityEngine
 		public void SetActive(bool value) {
 			if (active == value) return;
 			active = value;
-			if (value) EngineHost.Activate(this);
+			if (value) EngineHost.Activate(this, true);
 		}
 
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
@@ -133,7 +133,7 @@ namespace UnityEngine
 				if (o is Component c && !(c is Transform))
 					foreach (FieldInfo f in AllFields(c.GetType()))
 						if (f.GetValue(c) is Object r && map.TryGetValue(r, out Object m)) f.SetValue(c, m);
-			EngineHost.Activate(copy);
+			EngineHost.Activate(copy, false);
 			return copy;
 		}
 		private GameObject CloneTree(Transform parent, Dictionary<Object, Object> map) {
@@ -249,7 +249,7 @@ namespace UnityEngine
 				Vector3 ps = p == null ? Vector3.one : p.lossyScale;
 				localScale = new Vector3(scale.x / ps.x, scale.y / ps.y, scale.z / ps.z);
 			}
-			if (p != null && gameObject.activeInHierarchy) EngineHost.Activate(gameObject);
+			if (p != null && !EngineHost.building) EngineHost.Activate(gameObject, false);
 		}
 
 		public Vector3 lossyScale => parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale);
