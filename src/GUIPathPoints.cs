@@ -213,8 +213,8 @@ public class GUIPathPoints : MonoBehaviour {
 
 			if(go != null){
 				
-				Go.killAllTweensWithTarget(go.transform);
-				Go.to(go.transform, TIME_ANIM_PATH, new GoTweenConfig().floatProp("fillAmount", 1f).onComplete(delegate(AbstractGoTween obj) {
+				Go.killAllTweensWithTarget(go.GetComponent<Image>());
+				Go.to(go.GetComponent<Image>(), TIME_ANIM_PATH, new GoTweenConfig().floatProp("fillAmount", 1f).onComplete(delegate(AbstractGoTween obj) {
 					
 					if(finishAction != null){
 						

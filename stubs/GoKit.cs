@@ -67,7 +67,7 @@ public class GoTween : AbstractGoTween
 		}
 	}
 
-	internal void Complete() => config.completeAction?.Invoke(this);
+	internal void Complete() => EngineHost.Guard(() => { config.completeAction?.Invoke(this); return null; });
 }
 
 public class GoTweenConfig

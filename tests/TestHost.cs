@@ -42,13 +42,26 @@ public abstract class TestHost : IDisposable {
 	protected static string TextOf(string name) => Find<Text>(name).text;
 
 	/// <summary>A bundle in the stand-in format: a zip whose entries are the asset paths.</summary>
-	protected static void WriteBundle(string file, params (string path, string content)[] assets) {
+	protected static void WriteBundle(string file, params (string path, object content)[] assets) {
 		Directory.CreateDirectory(Path.GetDirectoryName(file));
 		using (ZipArchive zip = ZipFile.Open(file, ZipArchiveMode.Create)) {
-			foreach ((string path, string content) in assets) {
-				using (StreamWriter w = new StreamWriter(zip.CreateEntry(path).Open())) w.Write(content);
+			foreach ((string path, object content) in assets) {
+				byte[] bytes = content as byte[] ?? System.Text.Encoding.UTF8.GetBytes((string)content);
+				using (Stream s = zip.CreateEntry(path).Open()) s.Write(bytes, 0, bytes.Length);
 			}
 		}
+	}
+
+	/// <summary>A WAV header that tells a clip of the given seconds (8000 bytes a second).</summary>
+	protected static byte[] Wav(float seconds) {
+		byte[] b = new byte[44];
+		System.Text.Encoding.ASCII.GetBytes("RIFF").CopyTo(b, 0);
+		System.Text.Encoding.ASCII.GetBytes("WAVEfmt ").CopyTo(b, 8);
+		BitConverter.GetBytes(16).CopyTo(b, 16);
+		BitConverter.GetBytes(8000).CopyTo(b, 28);
+		System.Text.Encoding.ASCII.GetBytes("data").CopyTo(b, 36);
+		BitConverter.GetBytes((int)(seconds * 8000)).CopyTo(b, 40);
+		return b;
 	}
 
 	private static string Temp() {

@@ -60,7 +60,7 @@ namespace UnityEngine
 			Go.Advance(Time.deltaTime);
 			foreach (Invocation i in invokes.Where(i => Time.time >= i.at).ToList()) {
 				invokes.Remove(i);
-				if (!i.owner.destroyed) FindMethod(i.owner.GetType(), i.method).Invoke(i.owner, null);
+				if (!i.owner.destroyed) Guard(() => FindMethod(i.owner.GetType(), i.method).Invoke(i.owner, null));
 			}
 			foreach (Coroutine c in coroutines.ToList()) {
 				if (c.done) continue;
@@ -98,14 +98,18 @@ namespace UnityEngine
 		private static void Send(MonoBehaviour b, string message) {
 			MethodInfo m = FindMethod(b.GetType(), message);
 			if (m == null) return;
-			object r;
+			if (Guard(() => m.Invoke(b, null)) is IEnumerator e) StartCoroutine(b, e, null);
+		}
+
+		// As the engine does, an exception in a script is logged and the frame goes on.
+		internal static object Guard(Func<object> call) {
 			try {
-				r = m.Invoke(b, null);
-			} catch (TargetInvocationException e) {
-				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-				throw;
+				return call();
+			} catch (Exception e) {
+				if (e is TargetInvocationException t) e = t.InnerException;
+				Debug.LogError("Exception: " + e);
+				return null;
 			}
-			if (r is IEnumerator e2) StartCoroutine(b, e2, null);
 		}
 
 		internal static void Added(Component c) {
@@ -186,7 +190,7 @@ namespace UnityEngine
 					c.waitFor = null;
 				}
 				IEnumerator top = c.stack.Peek();
-				if (!top.MoveNext()) {
+				if (!(bool)(Guard(() => top.MoveNext()) ?? false)) {
 					c.stack.Pop();
 					if (c.stack.Count == 0) { c.done = true; coroutines.Remove(c); }
 					continue;

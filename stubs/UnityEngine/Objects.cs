@@ -147,6 +147,7 @@ namespace UnityEngine
 				Component cc = c.CloneComponent();
 				cc.gameObject = copy;
 				copy.components.Add(cc);
+				if (cc is MonoBehaviour b) EngineHost.behaviours.Add(b);
 				map[c] = cc;
 			}
 			foreach (Transform child in transform.children.ToList()) child.gameObject.CloneTree(copy.transform, map);
