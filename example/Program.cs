@@ -50,8 +50,12 @@ ControllerStart ControllerStart";
 		}
 	}
 
+	/// <summary>A click on the button: one that is not interactable takes none.</summary>
 	public static void Press(string name) {
-		GameObject.Find(name).GetComponent<Button>().onClick.Invoke();
+		Button b = GameObject.Find(name).GetComponent<Button>();
+		if (b.interactable) {
+			b.onClick.Invoke();
+		}
 	}
 
 	/// <summary>Points the bundle server address and the device folder where the user wants them.</summary>
