@@ -146,6 +146,7 @@ public class Loader {
 				SetInfoProcess_InScene(I18n.GetInstance().Translate("ML_ErrorConnection"));
 				yield return new WaitForSeconds(TIME_SHOW_ERROR);
 				BackPreviousSceneFromDownload();
+				yield break;
 			} else {
 				// write to a file
 				File.WriteAllBytes(Utils.PATH_ASSETBUNDLES + Utils.ASSETBUNDLE_DOWNLOAD, wwwRequest.downloadHandler.data);
