@@ -23,7 +23,7 @@ public class MegaBookBuilder : MonoBehaviour
 		if (pageTextures.Length < NumPages) System.Array.Resize(ref pageTextures, NumPages);
 		pageTextures[page] = texture;
 	}
-	public void NextPage() { if (currentPage < NumPages) currentPage++; }
+	public void NextPage() { currentPage++; }
 	public void PrevPage() { if (currentPage > 0) currentPage--; }
 }
 

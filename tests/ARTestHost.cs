@@ -32,6 +32,13 @@ Canvas/GUIARView/GUIAccessOtherPoints/2 RectTransform Image Button
 Canvas/GUIARView/GUIAccessOtherPoints/3 RectTransform Image Button
 Canvas/GUIARView/GUIAccessOtherPoints/4 RectTransform Image Button
 Canvas/ARTrackingBorder RectTransform Canvas Image ARTrackingBorder
+{1}
+ImageTarget ImageTargetAbstractBehaviour ARTracker
+Accelerometer Accelerometer
+ControllerARPresentation ControllerARPresentation";
+
+	// The route overlay of the Santa Claus and Wise Men scenes.
+	private const string PATH_POINTS = @"
 Canvas/GUIPathPoints RectTransform CanvasGroup GUIPathPoints
 Canvas/GUIPathPoints/SantaClaus RectTransform CanvasGroup
 Canvas/GUIPathPoints/SantaClaus/Points RectTransform
@@ -58,10 +65,7 @@ Canvas/GUIPathPoints/WiseMen/Paths/0-1 RectTransform Image
 Canvas/GUIPathPoints/WiseMen/Paths/1-2 RectTransform Image
 Canvas/GUIPathPoints/WiseMen/Paths/2-3 RectTransform Image
 Canvas/GUIPathPoints/WiseMen/Paths/3-4 RectTransform Image
-Canvas/GUIPathPoints/WiseMen/Paths/4-5 RectTransform Image
-ImageTarget ImageTargetAbstractBehaviour ARTracker
-Accelerometer Accelerometer
-ControllerARPresentation ControllerARPresentation";
+Canvas/GUIPathPoints/WiseMen/Paths/4-5 RectTransform Image";
 
 	protected ARTestHost() {
 		SceneManager.sceneLoaded += BuildARScene;
@@ -79,7 +83,7 @@ ControllerARPresentation ControllerARPresentation";
 		GameObject camera = new GameObject("MainCamera") { tag = "MainCamera" };
 		camera.AddComponent<Camera>();
 		camera.AddComponent<FrostEffect>();
-		Prefab.Create(string.Format(AR_SCENE, controllers));
+		Prefab.Create(string.Format(AR_SCENE, controllers, scene.name == "ChristmasGreetingAR" ? "" : PATH_POINTS));
 		Object.FindObjectOfType<AudioManager>().audioSourcesList = CHANNELS;
 		Find<RectTransform>("Canvas").sizeDelta = new Vector2(1080, 1920);
 	}

@@ -109,6 +109,12 @@ namespace UnityEngine
 			foreach (Transform child in go.transform.children) Collect(child.gameObject, all, list);
 		}
 
+		/// <summary>Calls the method on every script of the object, as animation events reach them.</summary>
+		public void SendMessage(string methodName) {
+			foreach (MonoBehaviour b in GetComponents<MonoBehaviour>())
+				EngineHost.FindMethod(b.GetType(), methodName)?.Invoke(b, null);
+		}
+
 		public static GameObject Find(string path) {
 			string[] parts = path.Trim('/').Split('/');
 			foreach (GameObject go in EngineHost.objects)
