@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -111,4 +112,22 @@ Canvas/GUIPathPoints/WiseMen/Paths/4-5 RectTransform Image";
 	}
 
 	protected static AudioSource Channel(string name) => Find<AudioSource>("MainCamera/" + name);
+
+	/// <summary>Records an integer of an Animator as it changes, frame by frame.</summary>
+	public class ParameterRecorder : MonoBehaviour {
+		public Animator animator;
+		public string parameter;
+		public List<int> values = new List<int>();
+		private void Update() {
+			int value = animator.GetInteger(parameter);
+			if (value != (values.Count == 0 ? 0 : values[^1])) values.Add(value);
+		}
+	}
+
+	protected static List<int> Record(string animator, string parameter) {
+		ParameterRecorder r = new GameObject("Recorder").AddComponent<ParameterRecorder>();
+		r.animator = Find<Animator>(animator);
+		r.parameter = parameter;
+		return r.values;
+	}
 }

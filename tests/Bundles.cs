@@ -63,3 +63,68 @@ SantaClausAR/Sleigh MeshRenderer
 SantaClausAR/BookDummy
 SantaClausAR/BookDummy/Book MegaBookBuilder";
 }
+
+/// <summary>The Wise Men stops' bundles.</summary>
+public static class WiseMenBundles {
+
+	// The three camels, each with the points of its walk, and the globe with the city's point.
+	private const string CAMELS = @"
+{0}/Camel_0 CamelBehaviour Animator MeshRenderer
+{0}/Camel_0_PosList
+{0}/Camel_0_PosList/P0
+{0}/Camel_0_PosList/P1
+{0}/Camel_1 CamelBehaviour Animator MeshRenderer
+{0}/Camel_1_PosList
+{0}/Camel_1_PosList/P0
+{0}/Camel_2 CamelBehaviour Animator MeshRenderer
+{0}/Camel_2_PosList
+{0}/Camel_2_PosList/P0";
+
+	private const string EARTH = @"
+{0}/Earth EarthBehaviour
+{0}/Earth/{1} Image CanvasGroup";
+
+	private const string IMAGES = @"
+{0}/ImageCanvas
+{0}/ImageCanvas/Images ImagesCanvas CanvasGroup
+{0}/ImageCanvas/Images/0 Image
+{0}/ImageCanvas/Images/1 Image";
+
+	private static string Stop(string root, string city, bool camels, bool images, string more) =>
+		root + " MeshRenderer" + string.Format(EARTH, root, city) + (camels ? string.Format(CAMELS, root) : "") + (images ? string.Format(IMAGES, root) : "") + more;
+
+	public static readonly string ORIENTE = Stop("OrienteAR", "Oriente", true, false, @"
+OrienteAR/LogoMitevia MeshRenderer
+OrienteAR/Portal_04
+OrienteAR/Portal_04/Sparks ParticleSystem");
+
+	public static readonly string ESTAMBUL = Stop("EstambulAR", "Estambul", true, true, @"
+EstambulAR/LogoMitevia MeshRenderer
+EstambulAR/Portal_04
+EstambulAR/Portal_04/Sparks ParticleSystem");
+
+	public static readonly string ATENAS = Stop("AtenasAR", "Atenas", false, true, @"
+AtenasAR/LogoMitevia MeshRenderer
+AtenasAR/Particles_Portal
+AtenasAR/Particles_Portal/Sparks ParticleSystem");
+
+	public static readonly string ROMA = Stop("RomaAR", "Roma", false, true, @"
+RomaAR/Coliseum MeshRenderer
+RomaAR/Senator SenatorHandler Animator SkinnedMeshRenderer
+RomaAR/SenatorInfo
+RomaAR/CenterGifts MeshRenderer
+RomaAR/Particles_Portal
+RomaAR/Particles_Portal/Sparks ParticleSystem");
+
+	public static readonly string PARIS = Stop("ParisAR", "Paris", true, false, @"
+ParisAR/ImagesBackground Image CanvasGroup
+ParisAR/EiffelTower MeshRenderer
+ParisAR/Heart Image
+ParisAR/Portal_04
+ParisAR/Portal_04/Sparks ParticleSystem");
+
+	public static readonly string PIRINEOS = Stop("PirineosAR", "Pirineos", true, false, @"
+PirineosAR/Wood MeshRenderer
+PirineosAR/Fire ParticleSystem
+PirineosAR/FelizNavidad Image");
+}

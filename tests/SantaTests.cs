@@ -27,18 +27,10 @@ public class SantaTests : ARTestHost {
 	private static Transform Santa => GameObject.Find("Santa_Character").transform;
 	private static int Gesture => Find<Animator>("Santa_Character/Body").GetInteger("indexAni");
 
-	/// <summary>Santa's gestures as they change, frame by frame.</summary>
-	public class GestureRecorder : MonoBehaviour {
-		public System.Collections.Generic.List<int> gestures = new System.Collections.Generic.List<int>();
-		private void Update() {
-			if (Gesture != (gestures.Count == 0 ? 0 : gestures[^1])) gestures.Add(Gesture);
-		}
-	}
-
-	private GestureRecorder recorder;
+	private System.Collections.Generic.List<int> gestures;
 
 	private void AssertGestures(params int[] expected) {
-		Assert.Equal(expected, recorder.gestures);
+		Assert.Equal(expected, gestures);
 	}
 
 	/// <summary>Opens the stop, puts Santa's markers apart and finds the target; returns when the presentation has started.</summary>
@@ -47,7 +39,7 @@ public class SantaTests : ARTestHost {
 		GameObject.Find("InitPosSanta").transform.localPosition = new Vector3(-1, 0, 0);
 		GameObject.Find("FinalPosSanta").transform.localPosition = new Vector3(1, 0, 0);
 		GameObject.Find("FinalPosShine").transform.localPosition = new Vector3(0, 2, 0);
-		recorder = new GameObject("Recorder").AddComponent<GestureRecorder>();
+		gestures = Record("Santa_Character/Body", "indexAni");
 		Track(true);
 		EngineHost.Run(1.6f);
 	}
