@@ -14,6 +14,15 @@ Canvas RectTransform Canvas
 Canvas/GUIInit GUIInit
 Canvas/StartButton RectTransform Image Button";
 
+	/// <summary>The download overlay: name, message, percentage, bar and spinning circles.</summary>
+	public const string LOADER = @"
+Canvas/GUILoaderComponents RectTransform CanvasGroup GUILoaderComponents
+Canvas/GUILoaderComponents/NameElement RectTransform Text
+Canvas/GUILoaderComponents/InfoProcess RectTransform Text
+Canvas/GUILoaderComponents/LoadingProcess RectTransform Text
+Canvas/GUILoaderComponents/LoadingProcessBar RectTransform Image
+Canvas/GUILoaderComponents/CenterCircles RectTransform Image";
+
 	public const string START_SCENE = @"
 Canvas RectTransform Canvas
 Canvas/GUIBlackPanel RectTransform CanvasGroup Image GUIBlackPanel
@@ -28,12 +37,7 @@ Canvas/GUIStart/ButtonsPanel/CenterButtons/3 RectTransform Image Button
 Canvas/GUIStart/ButtonsPanel/CenterButtons/4 RectTransform Image Button
 Canvas/GUIStart/ButtonsPanel/InputField RectTransform InputField
 Canvas/GUIStart/ButtonsPanel/StartButtonDebug RectTransform Image Button
-Canvas/GUILoaderComponents RectTransform CanvasGroup GUILoaderComponents
-Canvas/GUILoaderComponents/NameElement RectTransform Text
-Canvas/GUILoaderComponents/InfoProcess RectTransform Text
-Canvas/GUILoaderComponents/LoadingProcess RectTransform Text
-Canvas/GUILoaderComponents/LoadingProcessBar RectTransform Image
-Canvas/GUILoaderComponents/CenterCircles RectTransform Image
+" + LOADER + @"
 ControllerStart ControllerStart";
 
 	/// <summary>Builds the objects of the scenes this host knows when they load.</summary>

@@ -94,7 +94,6 @@ public class GoTweenConfig
 	public GoTweenConfig scale(Vector3 endValue, bool isRelative = false) => Vector(t => t.localScale, (t, v) => t.localScale = v, endValue, isRelative);
 	public GoTweenConfig scale(float endValue, bool isRelative = false) => scale(new Vector3(endValue, endValue, endValue), isRelative);
 	public GoTweenConfig localEulerAngles(Vector3 endValue, bool isRelative = false) => Vector(t => t.localEulerAngles, (t, v) => t.localEulerAngles = v, endValue, isRelative);
-	public GoTweenConfig eulerAngles(Vector3 endValue, bool isRelative = false) => Vector(t => t.eulerAngles, (t, v) => t.eulerAngles = v, endValue, isRelative);
 	public GoTweenConfig localRotation(Vector3 endValue, bool isRelative = false) => localEulerAngles(endValue, isRelative);
 	public GoTweenConfig localRotation(Quaternion endValue) {
 		properties.Add(o => {

@@ -9,18 +9,8 @@ public abstract class ARTestHost : TestHost {
 
 	protected static readonly string[] CHANNELS = { "Ambient", "PapaNoel", "Sleigh", "Star", "Book", "Music", "Portal", "Speaker", "GUI" };
 
-	// The objects the AR scenes' scripts look up; the controllers of the scene are added by name.
-	private const string AR_SCENE = @"
-Canvas RectTransform Canvas
-Canvas/GUIBlackPanel RectTransform CanvasGroup Image GUIBlackPanel
-Canvas/GUILoaderComponents RectTransform CanvasGroup GUILoaderComponents
-Canvas/GUILoaderComponents/NameElement RectTransform Text
-Canvas/GUILoaderComponents/InfoProcess RectTransform Text
-Canvas/GUILoaderComponents/LoadingProcess RectTransform Text
-Canvas/GUILoaderComponents/LoadingProcessBar RectTransform Image
-Canvas/GUILoaderComponents/CenterCircles RectTransform Image
-AudioManager AudioManager
-{0}
+	/// <summary>The AR view's buttons, the tracking border, the image target and the accelerometer, in every AR scene.</summary>
+	public const string AR_VIEW = @"
 Canvas/GUIARView RectTransform GUIARView
 Canvas/GUIARView/ExitButton RectTransform Image Button
 Canvas/GUIARView/AutofocusButton RectTransform Image Button
@@ -33,9 +23,18 @@ Canvas/GUIARView/GUIAccessOtherPoints/2 RectTransform Image Button
 Canvas/GUIARView/GUIAccessOtherPoints/3 RectTransform Image Button
 Canvas/GUIARView/GUIAccessOtherPoints/4 RectTransform Image Button
 Canvas/ARTrackingBorder RectTransform Canvas Image ARTrackingBorder
-{1}
 ImageTarget ImageTargetAbstractBehaviour ARTracker
-Accelerometer Accelerometer
+Accelerometer Accelerometer";
+
+	// The objects the AR scenes' scripts look up; the controllers of the scene are added by name.
+	private const string AR_SCENE = @"
+Canvas RectTransform Canvas
+Canvas/GUIBlackPanel RectTransform CanvasGroup Image GUIBlackPanel
+" + Host.LOADER + @"
+AudioManager AudioManager
+{0}
+" + AR_VIEW + @"
+{1}
 ControllerARPresentation ControllerARPresentation";
 
 	// The route overlay of the Santa Claus and Wise Men scenes.

@@ -21,16 +21,7 @@ Canvas/GUIARSurface/0/Attrs RectTransform
 Canvas/GUIARSurface/1 RectTransform Image Button GUICatalogueItem
 Canvas/GUIARSurface/1/LoadingBar RectTransform Image
 Canvas/GUIARSurface/1/Attrs RectTransform
-Canvas/GUIARView RectTransform GUIARView
-Canvas/GUIARView/ExitButton RectTransform Image Button
-Canvas/GUIARView/AutofocusButton RectTransform Image Button
-Canvas/GUIARView/ViewPathButton RectTransform Image Button CanvasGroup
-Canvas/GUIARView/ShareButton RectTransform Image Button CanvasGroup
-Canvas/GUIARView/GUIAccessOtherPoints RectTransform
-Canvas/GUIARView/GUIAccessOtherPoints/0 RectTransform Image Button
-Canvas/ARTrackingBorder RectTransform Canvas Image ARTrackingBorder
-ImageTarget ImageTargetAbstractBehaviour ARTracker
-Accelerometer Accelerometer
+" + ARTestHost.AR_VIEW + @"
 ControllerCatalogueAR ControllerCatalogueAR";
 
 	public CatalogueTests() {

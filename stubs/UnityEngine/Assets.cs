@@ -37,9 +37,7 @@ namespace UnityEngine
 		internal Material(string name) { this.name = name; }
 
 		public void SetFloat(string property, float value) => floats[property] = value;
-		public float GetFloat(string property) => floats.TryGetValue(property, out float v) ? v : 0f;
 		public void SetInt(string property, int value) => floats[property] = value;
-		public int GetInt(string property) => (int)GetFloat(property);
 		public void EnableKeyword(string keyword) => keywords.Add(keyword);
 		public void DisableKeyword(string keyword) => keywords.Remove(keyword);
 		public bool IsKeywordEnabled(string keyword) => keywords.Contains(keyword);

@@ -15,9 +15,7 @@ namespace UnityEngine
 			get => mats.FirstOrDefault();
 			set => mats = new[] { value };
 		}
-		public Material sharedMaterial { get => material; set => material = value; }
 		public Material[] materials { get => mats; set => mats = value; }
-		public Material[] sharedMaterials { get => mats; set => mats = value; }
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -54,15 +52,11 @@ namespace UnityEngine
 		public int layerCount = 1;
 		private float[] layerWeights = new float[8];
 		public void SetLayerWeight(int layer, float weight) => layerWeights[layer] = weight;
-		public float GetLayerWeight(int layer) => layerWeights[layer];
 
 		public void SetBool(string name, bool value) => parameters[name] = value;
 		public void SetInteger(string name, int value) => parameters[name] = value;
-		public void SetFloat(string name, float value) => parameters[name] = value;
-		public void SetTrigger(string name) => parameters[name] = true;
 		public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && v is bool b && b;
 		public int GetInteger(string name) => parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
-		public float GetFloat(string name) => parameters.TryGetValue(name, out object v) && v is float f ? f : 0f;
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new AnimatorStateInfo { length = stateLength };
 
 		internal override Component CloneComponent() {

@@ -240,7 +240,6 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; } = true;
-		public float progress => isDone ? 1f : 0f;
 	}
 
 	public static class Time
@@ -323,7 +322,6 @@ namespace UnityEngine
 		private static Dictionary<string, string> values = new Dictionary<string, string>();
 		public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out string v) ? v : defaultValue;
 		public static void SetString(string key, string value) => values[key] = value;
-		public static bool HasKey(string key) => values.ContainsKey(key);
 		public static void DeleteAll() => values.Clear();
 	}
 }

@@ -69,7 +69,6 @@ namespace UnityEngine
 		public GameObject gameObject => this;
 		public bool activeSelf => active;
 		public bool activeInHierarchy => active && !destroyed && !isAsset && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-		public bool CompareTag(string t) => tag == t;
 
 		public void SetActive(bool value) {
 			if (active == value) return;
@@ -128,7 +127,6 @@ namespace UnityEngine
 		}
 
 		public static GameObject[] FindGameObjectsWithTag(string tag) => EngineHost.objects.Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
-		public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
 
 		// Deep copy, named "Name(Clone)" at the root; references inside the copied tree are pointed at the copies.
 		internal GameObject Clone(Transform parent, bool root) {
@@ -208,7 +206,6 @@ namespace UnityEngine
 		public void Invoke(string methodName, float time) => EngineHost.invokes.Add(new EngineHost.Invocation { owner = this, method = methodName, at = Time.time + time });
 		public void CancelInvoke() => EngineHost.invokes.RemoveAll(i => i.owner == (object)this);
 		public void CancelInvoke(string methodName) => EngineHost.invokes.RemoveAll(i => i.owner == (object)this && i.method == methodName);
-		public bool IsInvoking(string methodName) => EngineHost.invokes.Any(i => i.owner == (object)this && i.method == methodName);
 
 		internal override Component CloneComponent() {
 			MonoBehaviour c = (MonoBehaviour)base.CloneComponent();
@@ -217,7 +214,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal List<Transform> children = new List<Transform>();
 		private Transform parentTransform;
@@ -241,7 +238,6 @@ namespace UnityEngine
 		public Transform root => parentTransform == null ? this : parentTransform.root;
 		public int childCount => children.Count;
 		public Transform GetChild(int index) => children[index];
-		public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 		public void SetAsFirstSibling() { if (parentTransform != null) { parentTransform.children.Remove(this); parentTransform.children.Insert(0, this); } }
 		public Transform Find(string n) => children.FirstOrDefault(c => c.name == n);
 
@@ -268,7 +264,6 @@ namespace UnityEngine
 			get => parentTransform == null ? localRotation : parentTransform.rotation * localRotation;
 			set => localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value;
 		}
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 		public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 		public Vector3 forward => rotation * Vector3.forward;
 
