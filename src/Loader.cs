@@ -84,7 +84,6 @@ public class Loader {
 			SetInfoProcess_InScene(I18n.GetInstance().Translate("ML_ErrorConnection"));
 			yield return new WaitForSeconds(TIME_SHOW_ERROR);
 			BackPreviousSceneFromDownload();
-			yield break;
 		} else {
 			// write to a file
 			File.WriteAllBytes(Utils.PATH_ASSETBUNDLES + Utils.ASSETBUNDLE_DOWNLOAD, wwwRequest.downloadHandler.data);

@@ -144,4 +144,16 @@ ControllerCatalogueAR ControllerCatalogueAR";
 		Host.Press("ExitButton");
 		Assert.True(EngineHost.RunUntil(() => Scene == "Start", 1f));
 	}
+
+	[Fact]
+	public void AToyTheServerLacksSendsBackToStartOnce() {
+		File.Delete(Path.Combine(serverFolder, "Android", "0_1"));
+		int starts = 0;
+		SceneManager.sceneLoaded += (scene, mode) => { if (scene.name == "Start") starts++; };
+
+		Host.Press("GUIARSurface/1");
+		EngineHost.Run(Loader.TIME_SHOW_ERROR * 2 + 1);
+		Assert.Equal("Start", Scene);
+		Assert.Equal(1, starts);
+	}
 }
