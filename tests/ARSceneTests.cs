@@ -116,8 +116,12 @@ public class ARSceneTests : ARTestHost {
 
 		Host.Press("AutofocusButton");
 		Assert.Equal(CameraDevice.FocusMode.FOCUS_MODE_TRIGGERAUTO, CameraDevice.Instance.LastFocusMode);
+		System.IO.TextWriter console = System.Console.Out;
+		System.IO.StringWriter log = new System.IO.StringWriter();
+		System.Console.SetOut(log);
 		Host.Press("ShareButton");
-		Assert.Equal("SantaClausAR", Scene);
+		System.Console.SetOut(console);
+		Assert.Contains("Share <Santa Claus is in the Pyrenees!>", log.ToString());
 
 		Host.Press("ViewPathButton");
 		EngineHost.Step();

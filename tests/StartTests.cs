@@ -38,12 +38,13 @@ public class StartTests : TestHost {
 	[Fact]
 	public void SceneButtonOutsideEveryDateRangeEndsBackAtStartWithTheError() {
 		StartServer();
+		Application.systemLanguage = SystemLanguage.Spanish;
 		Host.OpenStartMenu();
 
 		Host.Press("3");
 		EngineHost.Run(2f);
 		Assert.Equal("3_-1", Utils.ASSETBUNDLE_DOWNLOAD);
-		Assert.Equal("The download failed. Please try again later.", TextOf("InfoProcess"));
+		Assert.Equal("Error en la descarga. Inténtalo de nuevo más tarde.", TextOf("InfoProcess"));
 		Assert.Equal("Start", Scene);
 		EngineHost.Run(5f);
 		Assert.Equal("Start", Scene);

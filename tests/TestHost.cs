@@ -23,6 +23,7 @@ public abstract class TestHost : IDisposable {
 		Utils.ASSETBUNDLE_DOWNLOAD = Utils.NAME_SCENE_COMPS = Utils.TYPE_PATH = string.Empty;
 		Loader.existsAB = false;
 		Loader.wwwRequest = null;
+		Application.systemLanguage = SystemLanguage.English;
 		Host.Configure("http://127.0.0.1:" + port + "/", dataPath);
 		SceneManager.sceneLoaded += Host.BuildScene;
 	}
