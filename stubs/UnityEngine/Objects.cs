@@ -30,13 +30,7 @@ namespace UnityEngine
 		}
 
 		public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
-		public static Object Instantiate(Object original) {
-			if (original is GameObject go) return go.Clone(null, true);
-			if (original is Component c) return c.gameObject.Clone(null, true).GetComponent(c.GetType());
-			return original?.CloneAsset();
-		}
-
-		internal virtual Object CloneAsset() => (Object)MemberwiseClone();
+		public static Object Instantiate(Object original) => ((GameObject)original).Clone(null, true);
 
 		public static T[] FindObjectsOfType<T>() where T : Object => EngineHost.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<T>()).ToArray();
 		internal static T[] FindObjectsOfTypeAll<T>() => EngineHost.objects.SelectMany(g => g.GetComponents<T>()).ToArray();
@@ -54,9 +48,7 @@ namespace UnityEngine
 		internal bool keep, isAsset;
 		private bool active = true;
 		public string tag = "Untagged";
-		public int layer;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, false) { }
 		internal GameObject(string name, bool asset) {
 			this.name = name;
@@ -141,7 +133,7 @@ namespace UnityEngine
 			return copy;
 		}
 		private GameObject CloneTree(Transform parent, Dictionary<Object, Object> map) {
-			GameObject copy = new GameObject(name) { tag = tag, layer = layer, active = active };
+			GameObject copy = new GameObject(name) { tag = tag, active = active };
 			map[this] = copy;
 			if (transform is RectTransform) copy.AddComponent(transform.GetType());
 			copy.transform.CopyFrom(transform);
@@ -172,8 +164,6 @@ namespace UnityEngine
 		public override string name { get => gameObject.name; set => gameObject.name = value; }
 		public string tag { get => gameObject.tag; set => gameObject.tag = value; }
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
-		public Component GetComponent(Type t) => gameObject.GetComponent(t);
-		public T[] GetComponents<T>() => gameObject.GetComponents<T>();
 		public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
 		internal virtual Component CloneComponent() => (Component)MemberwiseClone();
@@ -265,7 +255,6 @@ namespace UnityEngine
 			set => localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value;
 		}
 		public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
-		public Vector3 forward => rotation * Vector3.forward;
 
 		public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
 		public Vector3 InverseTransformPoint(Vector3 p) {
