@@ -47,6 +47,13 @@ ControllerCatalogueAR ControllerCatalogueAR";
 		EngineHost.Step();
 	}
 
+	/// <summary>The highest fill a loading bar showed, read each frame after the scene's scripts.</summary>
+	public class BarWatcher : MonoBehaviour {
+		public Image bar;
+		public float highest;
+		private void Update() { highest = System.Math.Max(highest, bar.fillAmount); }
+	}
+
 	private static Sprite Icon(string button) => Find<Image>(button).overrideSprite;
 
 	[Fact]
@@ -59,8 +66,13 @@ ControllerCatalogueAR ControllerCatalogueAR";
 		Assert.Equal(Vector3.one * 2, dron.localScale);
 		Assert.Equal("HideIcon", Icon("GUIARSurface/0").name);
 
+		Image bar = Find<Image>("1/LoadingBar");
+		bar.fillAmount = 0f;
+		BarWatcher watcher = new GameObject("Watcher").AddComponent<BarWatcher>();
+		watcher.bar = bar;
 		Host.Press("GUIARSurface/1");
 		EngineHost.Run(0.2f);
+		Assert.Equal(1f, watcher.highest);
 		Assert.True(File.Exists(Path.Combine(dataPath, "AssetBundles", "0_1")));
 		Assert.Equal(new Vector3(3, 0, 5), GameObject.Find("Truck").transform.position);
 		Assert.Equal(0f, Find<Image>("1/LoadingBar").fillAmount);
