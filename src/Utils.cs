@@ -95,11 +95,6 @@ public static class Utils {
 	 * @param Action: finishAction <at the end>
 	 * */
 	public static void ShowCG(CanvasGroup cg, bool show, bool withAnim, bool interactable = true, Action finishAction = null) {
-		if (cg == null) {
-			Debug.LogWarning("ERROR: Utils: ShowCG(): CanvasGroup<cg> is NULL");
-			return;
-		}
-
 		float alpha = show ? 1f : 0f;
 
 		if (withAnim) {
@@ -166,11 +161,7 @@ public static class Utils {
 	}
 
 	public static void ShowLoading(bool show) {
-		if (guiLoading != null) {
-			guiLoading.SetActive(show);
-		} else {
-			Debug.LogWarning("ERROR: Utils: ShowLoading(): GameObject<guiLoading> is NULL");
-		}
+		guiLoading.SetActive(show);
 	}
 
 	public static void CleanCache() {
