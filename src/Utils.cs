@@ -33,7 +33,7 @@ public static class Utils {
 	}
 
 	public static bool ContainsItemList<T>(List<T> list, T item) {
-		return list != null && list.Contains(item);
+		return list.Contains(item);
 	}
 
 	public static string GetCurrentScene() {
