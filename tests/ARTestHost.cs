@@ -7,7 +7,7 @@ using Vuforia;
 /// <summary>Plays the host of the AR scenes: builds a scene's objects when it loads, with the bundle the test puts on the device.</summary>
 public abstract class ARTestHost : TestHost {
 
-	protected static readonly string[] CHANNELS = { "Ambient", "PapaNoel", "Sleigh", "Star", "Book", "Music", "Portal", "Speaker", "GUI" };
+	private static readonly string[] CHANNELS = { "Ambient", "PapaNoel", "Sleigh", "Star", "Book", "Music", "Portal", "Speaker", "GUI" };
 
 	/// <summary>The AR view's buttons, the tracking border, the image target and the accelerometer, in every AR scene.</summary>
 	public const string AR_VIEW = @"

@@ -13,7 +13,7 @@ public static class Bundles {
 {0}/Earth/{1} Image CanvasGroup
 ";
 
-	public static string Santa(string root, string city, string more) => root + " MeshRenderer\n" + string.Format(SANTA, root, city) + more;
+	private static string Santa(string root, string city, string more) => root + " MeshRenderer\n" + string.Format(SANTA, root, city) + more;
 
 	public static readonly string PIRINEOS = Santa("PirineosAR", "Pirineos", @"
 PirineosAR/AllGifts MeshRenderer

@@ -117,9 +117,6 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Collider collider;
-		public Vector3 point;
-		public float distance;
-		public Transform transform => collider?.transform;
 	}
 
 	public static class Physics
@@ -142,7 +139,7 @@ namespace UnityEngine
 					float dist = Math.Max(near, 0);
 					if (dist < best) {
 						best = dist;
-						hit = new RaycastHit { collider = box, point = ray.origin + ray.direction * dist, distance = dist };
+						hit = new RaycastHit { collider = box };
 					}
 				}
 			return hit.collider != null;

@@ -161,7 +161,6 @@ namespace UnityEngine
 	{
 		internal static System.Random rnd = new System.Random(0);
 		public static float value => (float)rnd.NextDouble();
-		public static int Range(int min, int max) => max <= min ? min : rnd.Next(min, max);
 		public static float Range(float min, float max) => min + (max - min) * value;
 	}
 }
