@@ -81,6 +81,6 @@ namespace Vuforia
 		public static CameraDevice Instance { get; } = new CameraDevice();
 		/// <summary>The last focus mode asked for.</summary>
 		public FocusMode LastFocusMode { get; private set; }
-		public bool SetFocusMode(FocusMode mode) { LastFocusMode = mode; return true; }
+		public bool SetFocusMode(FocusMode mode) { LastFocusMode = mode; Debug.Log("Vuforia: focus mode " + mode); return true; }
 	}
 }

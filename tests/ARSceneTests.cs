@@ -57,7 +57,7 @@ public class ARSceneTests : ARTestHost {
 		OpenPirineos();
 		EngineHost.Run(1.2f);
 
-		Track(true);
+		Host.Track(true);
 		Assert.Equal(0f, Find<Image>("GUIScanningBar").color.a);
 		EngineHost.Run(0.75f);
 		Assert.InRange(Find<Image>("ARTrackingBorder").fillAmount, 0.4f, 0.6f);
@@ -68,14 +68,14 @@ public class ARSceneTests : ARTestHost {
 		Assert.Equal(Vector3.one, GameObject.Find("PirineosAR").transform.localScale);
 		Assert.True(Channel("Ambient").isPlaying);
 
-		Track(false);
+		Host.Track(false);
 		Assert.False(Find<MeshRenderer>("PirineosAR").enabled);
 		Assert.False(Find<ParticleSystem>("Snow").isPlaying);
 		Assert.Equal(0f, Find<Image>("ARTrackingBorder").fillAmount);
 		Assert.False(Find<Canvas>("ARTrackingBorder").enabled);
 
 		// Found again: the models come back, the presentation goes on and is not started again.
-		Track(true);
+		Host.Track(true);
 		EngineHost.Run(1.6f);
 		Assert.True(Find<MeshRenderer>("PirineosAR").enabled);
 		Assert.True(Find<ParticleSystem>("Snow").isPlaying);
@@ -86,12 +86,12 @@ public class ARSceneTests : ARTestHost {
 	public void ALossDuringTheBorderFillMeansNoFound() {
 		OpenPirineos();
 
-		Track(true);
+		Host.Track(true);
 		EngineHost.Run(0.5f);
-		Track(false);
-		Track(true);
+		Host.Track(false);
+		Host.Track(true);
 		EngineHost.Run(1f);
-		Track(false);
+		Host.Track(false);
 		EngineHost.Run(2f);
 		Assert.Equal(0f, Find<CanvasGroup>("ShareButton").alpha);
 		Assert.False(Channel("Ambient").isPlaying);
@@ -100,7 +100,7 @@ public class ARSceneTests : ARTestHost {
 	[Fact]
 	public void ExitStopsThePresentationAndReturnsToStart() {
 		OpenPirineos();
-		Track(true);
+		Host.Track(true);
 		EngineHost.Run(2f);
 
 		Host.Press("ExitButton");
@@ -116,12 +116,7 @@ public class ARSceneTests : ARTestHost {
 
 		Host.Press("AutofocusButton");
 		Assert.Equal(CameraDevice.FocusMode.FOCUS_MODE_TRIGGERAUTO, CameraDevice.Instance.LastFocusMode);
-		System.IO.TextWriter console = System.Console.Out;
-		System.IO.StringWriter log = new System.IO.StringWriter();
-		System.Console.SetOut(log);
-		Host.Press("ShareButton");
-		System.Console.SetOut(console);
-		Assert.Contains("Share <Santa Claus is in the Pyrenees!>", log.ToString());
+		Assert.Contains("Share <Santa Claus is in the Pyrenees!>", Output(() => Host.Press("ShareButton")));
 
 		Host.Press("ViewPathButton");
 		EngineHost.Step();
@@ -141,7 +136,7 @@ public class ARSceneTests : ARTestHost {
 	[Fact]
 	public void EscapeStopsThePresentationButNotWhileALoadRuns() {
 		OpenPirineos();
-		Track(true);
+		Host.Track(true);
 		EngineHost.Run(2f);
 
 		ControllerARPresentation.GetInstance().SetIsLoading(true);

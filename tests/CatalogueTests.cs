@@ -9,35 +9,7 @@ using Xunit;
 /// <summary>Catalogue AR: toy buttons load, hide and show their models; a tap plays a toy's animation.</summary>
 public class CatalogueTests : TestHost {
 
-	private const string CATALOGUE = @"
-Sun Light
-AudioManager AudioManager
-Canvas RectTransform Canvas
-Canvas/GUIBlackPanel RectTransform CanvasGroup Image GUIBlackPanel
-Canvas/GUIARSurface RectTransform CanvasGroup GUIARSurface
-Canvas/GUIARSurface/0 RectTransform Image Button GUICatalogueItem
-Canvas/GUIARSurface/0/LoadingBar RectTransform Image
-Canvas/GUIARSurface/0/Attrs RectTransform
-Canvas/GUIARSurface/1 RectTransform Image Button GUICatalogueItem
-Canvas/GUIARSurface/1/LoadingBar RectTransform Image
-Canvas/GUIARSurface/1/Attrs RectTransform
-" + ARTestHost.AR_VIEW + @"
-ControllerCatalogueAR ControllerCatalogueAR";
-
 	public CatalogueTests() {
-		SceneManager.sceneLoaded += (scene, mode) => {
-			if (scene.name != "CatalogueAR") return;
-			GameObject camera = new GameObject("MainCamera") { tag = "MainCamera" };
-			camera.AddComponent<Camera>();
-			Prefab.Create(CATALOGUE);
-			Object.FindObjectOfType<AudioManager>().audioSourcesList = new[] { "GUI" };
-			// Each button's second child carries its model's place, turn and size.
-			Transform attrs = GameObject.Find("0/Attrs").transform;
-			attrs.localPosition = new Vector3(0, 0, 5);
-			attrs.localRotation = Quaternion.Euler(0, 180, 0);
-			attrs.localScale = Vector3.one * 2;
-			GameObject.Find("1/Attrs").transform.localPosition = new Vector3(3, 0, 5);
-		};
 		// The drone is on the device; the truck is on the server.
 		WriteBundle(Path.Combine(dataPath, "AssetBundles", "0_0"),
 			("Assets/Bundles/Dron.prefab", "Dron MeshRenderer BoxCollider AnimatedToyBehaviour\nDron/Body Animator"));

@@ -40,7 +40,7 @@ public class SantaTests : ARTestHost {
 		GameObject.Find("FinalPosSanta").transform.localPosition = new Vector3(1, 0, 0);
 		GameObject.Find("FinalPosShine").transform.localPosition = new Vector3(0, 2, 0);
 		gestures = Record("Santa_Character/Body", "indexAni");
-		Track(true);
+		Host.Track(true);
 		EngineHost.Run(1.6f);
 	}
 

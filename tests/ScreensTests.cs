@@ -1,57 +1,9 @@
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
 /// <summary>The Instructions slideshow and the route map (SelectionPointPath).</summary>
 public class ScreensTests : TestHost {
-
-	private const string INSTRUCTIONS = @"
-Canvas RectTransform Canvas
-Canvas/GUIBlackPanel RectTransform CanvasGroup Image GUIBlackPanel
-Canvas/GUIInstructions RectTransform GUIInstructions ControllerInstructions SwipeGestureTouch
-Canvas/GUIInstructions/InfoInstructions RectTransform CanvasGroup
-Canvas/GUIInstructions/InfoInstructions/InfoImage RectTransform Image
-Canvas/GUIInstructions/InfoInstructions/InfoText RectTransform Text
-Canvas/GUIInstructions/InfoInstructions/InfoTitle RectTransform Text
-Canvas/GUIInstructions/SlidesListButtons RectTransform
-Canvas/GUIInstructions/ExitButton RectTransform Image Button
-Canvas/GUIInstructions/GUIAccessOtherPoints RectTransform
-Canvas/GUIInstructions/GUIAccessOtherPoints/0 RectTransform Image Button
-Canvas/GUIInstructions/GUIAccessOtherPoints/4 RectTransform Image Button";
-
-	private const string ROUTE_MAP = @"
-Canvas RectTransform Canvas
-Canvas/GUIEntirePathPoints RectTransform GUIEntirePathPoints
-Canvas/GUIEntirePathPoints/UpperIcon RectTransform Image
-Canvas/GUIEntirePathPoints/ExitButton RectTransform Image Button
-Canvas/GUIEntirePathPoints/Explanation1 RectTransform Text
-Canvas/GUIEntirePathPoints/Explanation2 RectTransform Text
-Canvas/GUIEntirePathPoints/SantaClaus RectTransform CanvasGroup
-Canvas/GUIEntirePathPoints/SantaClaus/Points RectTransform
-Canvas/GUIEntirePathPoints/SantaClaus/Points/0 RectTransform Image
-Canvas/GUIEntirePathPoints/SantaClaus/Points/1 RectTransform Image
-Canvas/GUIEntirePathPoints/SantaClaus/Points/2 RectTransform Image
-Canvas/GUIEntirePathPoints/SantaClaus/Points/3 RectTransform Image
-Canvas/GUIEntirePathPoints/SantaClaus/Paths RectTransform
-Canvas/GUIEntirePathPoints/SantaClaus/Paths/0-1 RectTransform Image
-Canvas/GUIEntirePathPoints/SantaClaus/Paths/1-2 RectTransform Image
-Canvas/GUIEntirePathPoints/SantaClaus/Paths/2-3 RectTransform Image
-Canvas/GUIEntirePathPoints/WiseMen RectTransform CanvasGroup
-Canvas/GUIEntirePathPoints/WiseMen/Points RectTransform
-Canvas/GUIEntirePathPoints/WiseMen/Points/0 RectTransform Image
-ControllerEntirePathPoints ControllerEntirePathPoints";
-
-	public ScreensTests() {
-		SceneManager.sceneLoaded += (scene, mode) => {
-			if (scene.name == "Instructions") Prefab.Create(INSTRUCTIONS);
-			if (scene.name == "SelectionPointPath") {
-				// The route's paths are drawn empty in the scene.
-				foreach (Image path in Prefab.Create(ROUTE_MAP).GetComponentsInChildren<Image>())
-					if (path.name.Contains("-")) path.fillAmount = 0f;
-			}
-		};
-	}
 
 	private static void Open(string scene) {
 		Utils.LoadNextScene(scene);
@@ -88,21 +40,19 @@ ControllerEntirePathPoints ControllerEntirePathPoints";
 		Open("Instructions");
 		EngineHost.Run(0.5f);
 
-		Swipe(-300);
+		Swipe("left");
 		Assert.Equal("Point at the picture", Title);
-		Swipe(300);
-		Swipe(300);
+		Swipe("right");
+		Swipe("right");
 		Assert.Equal("Follow the route", Title);
-		Swipe(-300);
+		Swipe("left");
 		Assert.Equal("Choose a scene", Title);
-		Swipe(0, 300);
+		Swipe("up");
 		Assert.Equal("Choose a scene", Title);
 	}
 
-	private static void Swipe(float dx, float dy = 0) {
-		Input.SetTouches(new Touch { position = new Vector2(500, 500), phase = TouchPhase.Began });
-		EngineHost.Step();
-		Input.SetTouches(new Touch { position = new Vector2(500 + dx, 500 + dy), phase = TouchPhase.Ended });
+	private static void Swipe(string direction) {
+		Host.Swipe(direction);
 		EngineHost.Run(1f);
 	}
 

@@ -108,6 +108,15 @@ public class StartTests : TestHost {
 	}
 
 	[Fact]
+	public void AnEmptyDebugKeyIsLoggedAndStartStays() {
+		Host.OpenStartMenu();
+
+		Assert.Contains("Error: Exception: System.IndexOutOfRangeException", Output(() => TypeDebugKey("")));
+		EngineHost.Run(1f);
+		Assert.Equal("Start", Scene);
+	}
+
+	[Fact]
 	public void LoadNextSceneOpensTheScenOfTheId() {
 		Host.OpenStartMenu();
 

@@ -42,6 +42,19 @@ public abstract class TestHost : IDisposable {
 
 	protected static string TextOf(string name) => Find<Text>(name).text;
 
+	/// <summary>What the engine and the host print while the action runs.</summary>
+	protected static string Output(Action action) {
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try {
+			action();
+		} finally {
+			Console.SetOut(console);
+		}
+		return log.ToString();
+	}
+
 	/// <summary>A bundle in the stand-in format: a zip whose entries are the asset paths.</summary>
 	protected static void WriteBundle(string file, params (string path, object content)[] assets) {
 		Directory.CreateDirectory(Path.GetDirectoryName(file));

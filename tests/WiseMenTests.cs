@@ -21,7 +21,7 @@ public class WiseMenTests : ARTestHost {
 			GameObject.Find("Camel_" + i).transform.localPosition = new Vector3(i, 0, 0);
 			GameObject.Find("Camel_" + i + "_PosList/P0").transform.localPosition = new Vector3(i, 0, 2);
 		}
-		Track(true);
+		Host.Track(true);
 		EngineHost.Run(1.6f);
 	}
 

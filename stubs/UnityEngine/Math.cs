@@ -91,11 +91,13 @@ namespace UnityEngine
 				float ax = (float)Math.Asin(Math.Clamp(sx, -1f, 1f));
 				float ay = (float)Math.Atan2(2 * (w * y + x * z), 1 - 2 * (x * x + y * y));
 				float az = (float)Math.Atan2(2 * (w * z + x * y), 1 - 2 * (x * x + z * z));
+				// Looking straight up or down, Y and Z turn about the same axis: all of it goes to Y.
+				if (Math.Abs(sx) > 0.9999f) { ay = (float)Math.Atan2(2 * (w * y - x * z), 1 - 2 * (y * y + z * z)); az = 0; }
 				return new Vector3(Wrap(ax * Mathf.Rad2Deg), Wrap(ay * Mathf.Rad2Deg), Wrap(az * Mathf.Rad2Deg));
 			}
 		}
 
-		private static float Wrap(float a) { a %= 360f; if (a < 0) a += 360f; return Math.Abs(a - 360f) < 1e-4f ? 0 : a; }
+		private static float Wrap(float a) { a %= 360f; if (a <= 0) a += 360f; return Math.Abs(a - 360f) < 1e-4f ? 0 : a; }
 
 		public static Quaternion operator *(Quaternion a, Quaternion b) {
 			return new Quaternion(
