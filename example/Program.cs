@@ -288,7 +288,7 @@ ControllerEntirePathPoints ControllerEntirePathPoints";
 					Input.SetKey(KeyCode.Escape, true);
 					EngineHost.Step();
 					Input.SetKey(KeyCode.Escape, false);
-					continue;
+					break;
 				case "tilt": Input.acceleration = new Vector3(Number(steps[++i]), Number(steps[++i]), Number(steps[++i])); break;
 				case "tap": Input.Click(new Vector3(Number(steps[++i]), Number(steps[++i]))); break;
 				case "swipe": Swipe(steps[++i]); break;
