@@ -203,7 +203,7 @@ ControllerEntirePathPoints ControllerEntirePathPoints";
 
 	/// <summary>The camera finds or loses the image target.</summary>
 	public static void Track(bool found) {
-		UnityEngine.Object.FindObjectOfType<ImageTargetAbstractBehaviour>().SetStatus(found ? TrackableBehaviour.Status.TRACKED : TrackableBehaviour.Status.NOT_FOUND);
+		UnityEngine.Object.FindObjectOfType<ImageTargetAbstractBehaviour>()?.SetStatus(found ? TrackableBehaviour.Status.TRACKED : TrackableBehaviour.Status.NOT_FOUND);
 	}
 
 	/// <summary>A finger that touches the middle of the screen and, a frame later, leaves it 300 points away that way.</summary>
