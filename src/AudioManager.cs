@@ -159,6 +159,8 @@ public class AudioManager : MonoBehaviour {
 					// 0 to 1 over 1 s by default.
 					Go.to (aSourceList [nameAudioSource], timeFade, new GoTweenConfig ().floatProp ("volume", finalVolume));
 				} else {
+					// Kills any running fade here too, so a fade-out cannot stop this clip either.
+					Go.killAllTweensWithTarget (aSourceList [nameAudioSource]);
 					aSourceList [nameAudioSource].volume = finalVolume;
 					aSourceList [nameAudioSource].Play ();
 				}
@@ -188,8 +190,7 @@ public class AudioManager : MonoBehaviour {
 	 */
 	public void StopAudioWithFade(string nameAudioSource, float timeFade) {
 		if (aSourceList.ContainsKey (nameAudioSource)) {
-			// Earlier tweens are not killed here, and the Stop in onComplete runs even if a new
-			// clip was started during the fade.
+			// Earlier tweens are not killed here; a clip started during the fade kills this one.
 			Go.to (aSourceList [nameAudioSource], timeFade, new GoTweenConfig ().floatProp ("volume", 0).onComplete (obj => {
 				aSourceList [nameAudioSource].Stop ();
 			}));

@@ -82,11 +82,14 @@ public class Loader {
 			Debug.LogWarning("ERROR:\n" + wwwRequest.error);
 			HideInfoProgress_InScene();
 			SetInfoProcess_InScene(I18n.GetInstance().Translate("ML_ErrorConnection"));
+			wwwRequest.Dispose();
 			yield return new WaitForSeconds(TIME_SHOW_ERROR);
 			BackPreviousSceneFromDownload();
+			yield break;
 		} else {
 			// write to a file
 			File.WriteAllBytes(Utils.PATH_ASSETBUNDLES + Utils.ASSETBUNDLE_DOWNLOAD, wwwRequest.downloadHandler.data);
+			wwwRequest.Dispose();
 			
 		}
 

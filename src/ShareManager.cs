@@ -14,9 +14,9 @@ public class ShareManager : MonoBehaviour {
 		if (!Application.isEditor) {
 			if(Application.platform == RuntimePlatform.Android) {
 				ScreenCapture.CaptureScreenshot(IMAGE_NAME);
-				AndroidJavaClass myClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+				using AndroidJavaClass myClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 
-				AndroidJavaObject activity = myClass.GetStatic<AndroidJavaObject> ("currentActivity");
+				using AndroidJavaObject activity = myClass.GetStatic<AndroidJavaObject> ("currentActivity");
 
 				object [] param = new object[2]{message, GetPathImage()};
 

@@ -23,16 +23,18 @@ internal class CustomAssetBundleDownloadHandler : DownloadHandlerScript
 	protected override bool ReceiveData(byte[] data, int dataLength){
 		if (_fileStream == null)
 		{
-			// Opened lazily on the first chunk. OpenWrite does not truncate, so an older and
-			// longer file keeps its trailing bytes.
-			_fileStream = File.OpenWrite(_targetFilePath);
+			// Opened lazily on the first chunk. Create truncates, so an older and longer file
+			// keeps none of its trailing bytes.
+			_fileStream = File.Create(_targetFilePath);
 		}
 		_fileStream.Write(data, 0, dataLength);
 		return true;
 	}
 
 	protected override void CompleteContent() {
-		// Throws if no data was received, because the stream is then still null.
-		_fileStream.Close();
+		// With no data received the stream was never opened.
+		if (_fileStream != null) {
+			_fileStream.Close();
+		}
 	}
 }

@@ -185,6 +185,17 @@ public class ARSceneTests : ARTestHost {
 		Assert.InRange(Find<Image>("SantaClaus/Paths/2-3").fillAmount, 0.3f, 0.7f);
 	}
 
+	[Fact]
+	public void AClipStartedDuringAFadeOutPlaysOn() {
+		OpenPirineos();
+
+		AudioManager.GetInstance().StopAudioWithFade("Book", 0.5f);
+		AudioManager.GetInstance().PlayAudioByKey("Book", "bip", true);
+		EngineHost.Run(0.6f);
+		Assert.True(Channel("Book").isPlaying);
+		Assert.Equal(1f, Channel("Book").volume);
+	}
+
 	private static bool IsSpinning(string name) {
 		float before = GameObject.Find(name).transform.localEulerAngles.y;
 		EngineHost.Step();

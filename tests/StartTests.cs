@@ -1,5 +1,7 @@
+using System;
 using System.IO;
 using UnityEngine;
+using UnityEngine.Networking;
 using UnityEngine.UI;
 using Xunit;
 
@@ -105,6 +107,25 @@ public class StartTests : TestHost {
 		EngineHost.Run(Loader.TIME_SHOW_ERROR + 2f);
 		Assert.Equal("Start", Scene);
 		Assert.False(File.Exists(Path.Combine(dataPath, "AssetBundles", "1_4")));
+
+		// The failed download does not finish as if it had succeeded.
+		bool finished = false;
+		Utils.ExecuteCoroutine(Loader.DownloadAssetbundleFromURLPath(() => finished = true));
+		EngineHost.Run(Loader.TIME_SHOW_ERROR + 0.1f);
+		Assert.False(finished);
+	}
+
+	[Fact]
+	public void TheBundleDownloadHandlerReplacesAnOlderLongerFile() {
+		File.WriteAllText(Path.Combine(serverFolder, "3_2"), "new");
+		StartServer();
+		string file = Path.Combine(dataPath, "3_2");
+		File.WriteAllText(file, "an older, longer bundle");
+
+		UnityWebRequest request = new UnityWebRequest("http://127.0.0.1:" + port + "/3_2");
+		request.downloadHandler = (DownloadHandler)Activator.CreateInstance(typeof(Loader).Assembly.GetType("CustomAssetBundleDownloadHandler"), file);
+		request.Send();
+		Assert.Equal("new", File.ReadAllText(file));
 	}
 
 	[Fact]

@@ -163,10 +163,11 @@ namespace UnityEngine
 		public static void CaptureScreenshot(string filename) { }
 	}
 
-	public class AndroidJavaObject
+	public class AndroidJavaObject : IDisposable
 	{
 		public T GetStatic<T>(string fieldName) => default;
 		public void Call(string methodName, params object[] args) { }
+		public void Dispose() { }
 	}
 
 	public class AndroidJavaClass : AndroidJavaObject
