@@ -189,11 +189,17 @@ public class ControllerSantaClaus_1 : MonoBehaviour
 	 */
 	private void LoadComponents()
 	{
-		// Reset GameObjects
-		dizzyEffectGO = GameObject.Find(DIZZY_EFFECT);
+		// Reset GameObjects; a later load keeps the ones found first, as Find skips them once hidden
+		if(dizzyEffectGO == null)
+		{
+			dizzyEffectGO = GameObject.Find(DIZZY_EFFECT);
+		}
 		// Both objects start hidden; their coroutines turn them on later.
 		dizzyEffectGO.SetActive(false);
-		streetCarGO = GameObject.Find(STREET_CAR);
+		if(streetCarGO == null)
+		{
+			streetCarGO = GameObject.Find(STREET_CAR);
+		}
 		streetCarGO.SetActive(false);
 		
 		// List Sprites
@@ -241,6 +247,15 @@ public class ControllerSantaClaus_1 : MonoBehaviour
 		Go.killAllTweensWithTarget(cgImagesBack);
 		StopAllCoroutines();
 		CancelInvoke();
+		// Hide what the stopped coroutines would have hidden
+		if(dizzyEffectGO != null)
+		{
+			dizzyEffectGO.SetActive(false);
+		}
+		if(streetCarGO != null)
+		{
+			streetCarGO.SetActive(false);
+		}
 		
 		// Hide by default the show music
 		if(santaBehav != null)
@@ -257,6 +272,9 @@ public class ControllerSantaClaus_1 : MonoBehaviour
 	 */
 	private void StartState_0()
 	{
+		// A stop cleared the loops' flags: set them again for a new start
+		showImagesBackground = true;
+		showStreetCar = true;
 		// Change the images background
 		StartCoroutine("StartShowImagesBackground_CO");
 		// Show the dizzy effect

@@ -225,7 +225,7 @@ public class ControllerSantaClaus_2 : MonoBehaviour
 		state = -1;
 		changingState = false;
 		// Nothing in this class sets this back to false, so the photo loop runs until its
-		// coroutine is stopped.
+		// coroutine is stopped by StopPresentation.
 		showImagesBackground = true;
 	}
 	
@@ -271,12 +271,12 @@ public class ControllerSantaClaus_2 : MonoBehaviour
 	{
 		// Stop all invokes
 		CancelInvoke();
+		// Stop the timers and the photo loop, so none of them goes on after the stop
+		StopAllCoroutines();
 		
 		// Hide by default the show music
 		if(santaBehav != null)
 		{
-			// Unlike the other scenes, this stops no coroutines, so coroutines that are already
-			// running go on after it.
 			santaBehav.StopAnim();
 		}
 		

@@ -151,9 +151,9 @@ public class ControllerSantaClaus_4 : MonoBehaviour {
 	
 	public void StopPresentation () {
 		
-		// Kills only the looping logo spin; unlike scene 3, coroutines are not stopped here, so
-		// any still-pending timers will still fire.
+		// Kills the looping logo spin and stops the coroutines, so no pending timer fires later.
 		Go.killAllTweensWithTarget (logoMitevia.transform);
+		StopAllCoroutines ();
 		CancelInvoke ();
 		
 		if (santaBehav != null)

@@ -133,6 +133,8 @@ public class ControllerWiseMen_2 : MonoBehaviour
         if (mediaPlayerCtrl != null)
         {
             mediaPlayerCtrl.Stop();
+            // A new start makes a new player.
+            Destroy(mediaPlayerCtrl.gameObject);
         }
 
         Go.killAllTweensWithTarget(logoMiteviaGO.transform);

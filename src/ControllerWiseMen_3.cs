@@ -179,8 +179,19 @@ public class ControllerWiseMen_3 : MonoBehaviour
 
     public void StopPresentation()
     {
-        // Only the Coliseum tweens are killed here; senator, gifts and video are left as they are.
+        // The Coliseum, senator and gift tweens are killed, the gifts hidden, the video and the
+        // portal stopped; a new start makes a new video player.
         Go.killAllTweensWithTarget(colliseumGO.transform);
+        Go.killAllTweensWithTarget(senatorGO.transform);
+        Go.killAllTweensWithTarget(giftsGO.transform);
+        giftsGO.transform.localScale = Utils.GetScale(1E-07f);
+        if (mediaPlayerCtrl != null)
+        {
+            mediaPlayerCtrl.Stop();
+            Destroy(mediaPlayerCtrl.gameObject);
+        }
+        ShowParticleSystems(false);
+        AudioManager.GetInstance().StopAudio("Portal");
 
         imageCanvas.StarRot(false);
         imageCanvas.Show(false, true);

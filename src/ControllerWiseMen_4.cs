@@ -175,6 +175,7 @@ public class ControllerWiseMen_4 : MonoBehaviour
         // Ends the slideshow loop on its next pass; StopAllCoroutines below also ends it at once.
         showImagesBackground = false;
         Go.killAllTweensWithTarget(eiffelGO.transform);
+        Go.killAllTweensWithTarget(heartGO.transform);
         Go.killAllTweensWithTarget(cgImagesBack);
 
         StopAllCoroutines();
@@ -188,6 +189,8 @@ public class ControllerWiseMen_4 : MonoBehaviour
     // ------------------------------------------------------------ STATE 0 -------------------------------------------------------------
     private void StartState_0()
     {
+        // A stop cleared it: set again so the slideshow runs on a new start.
+        showImagesBackground = true;
         StartCoroutine("StartShowImagesBakcground_CO");
         StartCoroutine("ShowEiffelTower");
         StartCoroutine("ShowEarthPoint");

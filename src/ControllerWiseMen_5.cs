@@ -96,14 +96,13 @@ public class ControllerWiseMen_5 : MonoBehaviour
     }
 
     /// <summary>
-    /// Only particle systems whose name contains "Fire" are switched; other child systems keep
-    /// their own state.
+    /// Only the portal's systems are switched; one whose name contains "Fire" waits for ShowFire.
     /// </summary>
     private void ShowParticleSystems(bool show)
     {
         foreach (ParticleSystem ps in listPS)
         {
-            if (ps.name.Contains(FIRE))
+            if (!ps.name.Contains(FIRE))
             {
                 if (show)
                 {
@@ -128,8 +127,7 @@ public class ControllerWiseMen_5 : MonoBehaviour
         firePS.Stop();
         firePS.gameObject.SetActive(false);
 
-        // Collects systems under this object only, not under a named portal object.
-        listPS = GetComponentsInChildren<ParticleSystem>();
+        listPS = GameObject.Find(PORTAL).GetComponentsInChildren<ParticleSystem>();
         ShowParticleSystems(false);
     }
 

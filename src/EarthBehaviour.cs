@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using System.Collections.Generic;
 
 /// <summary>
 /// Globe that scales in and out and pulses one named location point; the last one started is
@@ -14,6 +15,8 @@ public class EarthBehaviour : MonoBehaviour
 
 		private string namePoint;
 		private float targetScale;
+		// Each point's scale before its first pulse
+		private Dictionary<Transform, Vector3> scalesPoints = new Dictionary<Transform, Vector3> ();
 
 		//////////////
 		/// MONO
@@ -110,8 +113,12 @@ public class EarthBehaviour : MonoBehaviour
 
 								//ANIM --> SCALE
 								Go.killAllTweensWithTarget (cgPoint.gameObject.transform);
-								// Stopping only fades the point out; its scale tween has already
-								// been killed and is not restarted.
+								// The point goes back to its own scale, so a stopped pulse leaves it
+								// as it was and a new one does not grow from an enlarged scale.
+								if (!scalesPoints.ContainsKey (cgPoint.gameObject.transform)) {
+										scalesPoints[cgPoint.gameObject.transform] = cgPoint.gameObject.transform.localScale;
+								}
+								cgPoint.gameObject.transform.localScale = scalesPoints[cgPoint.gameObject.transform];
 								if (startStop) {
 										// The point pulses without end between its current scale
 										// and five times it, back and forth.

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Collections.Generic;
 using UnityEngine.UI;
 
 /// <summary>
@@ -20,6 +21,9 @@ public class GUIEntirePathPoints : MonoBehaviour {
 	private const float TIME_ANIM_POINT = 0.5f;
 
 	private static GUIEntirePathPoints instance;
+
+	// Each point's scale before its first pulse
+	private Dictionary<Transform, Vector3> scalesPoints = new Dictionary<Transform, Vector3>();
 	
 	private void Start () {
 
@@ -185,14 +189,19 @@ public class GUIEntirePathPoints : MonoBehaviour {
 				
 				img.color = c;
 			
-				// Listeners are added and never removed, so calling this twice for the same point
-				// runs HandlerPoint twice per click.
+				// Earlier listeners are removed, so a point's click runs HandlerPoint once.
+				b.onClick.RemoveAllListeners();
 				AddListenerButton(b, list[i]);
 				
 				//add anim
 				Go.killAllTweensWithTarget(b.gameObject.transform);
-				// Scales relative to the current localScale, so the tweens from an earlier call
-				// are killed first so they stop running.
+				// The tweens from an earlier call are killed and the point set back to its own
+				// scale, so each pulse scales 1.5 times that.
+				if(!scalesPoints.ContainsKey(b.gameObject.transform)){
+
+					scalesPoints[b.gameObject.transform] = b.gameObject.transform.localScale;
+				}
+				b.gameObject.transform.localScale = scalesPoints[b.gameObject.transform];
 				Go.to(b.gameObject.transform, TIME_ANIM_POINT, new GoTweenConfig().scale(b.gameObject.transform.localScale * 1.5f).setIterations(-1, GoLoopType.PingPong));
 			}
 		

@@ -208,8 +208,9 @@ public class GUIPathPoints : MonoBehaviour {
 		// The last point has no outgoing path, so nothing is animated for it.
 		if(int.Parse(currentPoint) < maxNumPoints){
 			
-			//add anim
-			GameObject go = GameObject.Find(currentPoint + "-" + (int.Parse(currentPoint) + 1));
+			//add anim, on the path of this scene's route
+			string pointGO = Utils.GetCurrentScene().Equals("WiseMenAR") ? GUIPathPoints.WISE_MEN : GUIPathPoints.SANTA_CLAUS;
+			GameObject go = GameObject.Find(base.gameObject.name + "/"  + pointGO + "/Paths/" + currentPoint + "-" + (int.Parse(currentPoint) + 1));
 
 			if(go != null){
 				

@@ -63,6 +63,9 @@ public class SantaClausBehaviour : MonoBehaviour
 
 				Go.killAllTweensWithTarget (gameObject.transform);
 
+				// The walk's looping footsteps would be stopped only by the stopped sequence.
+				AudioManager.GetInstance ().StopAudio ("PapaNoel");
+
 				//RESET COMPONENTS
 				ResetComponents ();
 		}

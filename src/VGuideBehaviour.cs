@@ -20,7 +20,11 @@ public class VGuideBehaviour : MonoBehaviour {
         Debug.Log ("startStop? " + startStop);
 
         if(startStop) StartCoroutine("PlayAnimations_SC");
-        else          StopCoroutine("PlayAnimations_SC");
+        else {
+            StopCoroutine("PlayAnimations_SC");
+            // The stopped coroutine would have ended the talk.
+            VGuideController.Talk(false);
+        }
     }
 
     /// <summary>
@@ -75,6 +79,7 @@ public class VGuideBehaviour : MonoBehaviour {
 
         Go.killAllTweensWithTarget(gameObject.transform);
         VGuideController.ChangeState(VGuideController.IDLE);
+        VGuideController.Talk(false);
     }
 
     private IEnumerator BlinkAnimation () {

@@ -23,6 +23,7 @@ public class ARSceneTests : ARTestHost {
 		OpenPirineos();
 
 		GameObject model = GameObject.Find("PirineosAR");
+		Assert.Equal("Santa Claus", TextOf("NameElement"));
 		Assert.Equal("Model3D", model.tag);
 		Assert.Null(GameObject.Find("PragaAR"));
 		Assert.Null(GameObject.Find("PirineosAR(Clone)"));
@@ -183,6 +184,29 @@ public class ARSceneTests : ARTestHost {
 		Assert.True(GameObject.Find("SantaClaus/Points/2").transform.localScale.x > 1.2f);
 		Assert.Equal(Vector3.one, GameObject.Find("SantaClaus/Points/1").transform.localScale);
 		Assert.InRange(Find<Image>("SantaClaus/Paths/2-3").fillAmount, 0.3f, 0.7f);
+
+		// In the Wise Men's scene the path that animates is the Wise Men's own.
+		OpenARScene("1_1", ("Assets/Bundles/EstambulAR.prefab", WiseMenBundles.ESTAMBUL));
+		EngineHost.Run(0.75f);
+		Assert.InRange(Find<Image>("WiseMen/Paths/1-2").fillAmount, 0.3f, 0.7f);
+		Assert.Equal(0f, Find<Image>("SantaClaus/Paths/1-2").fillAmount);
+	}
+
+	[Fact]
+	public void GlobePointPulsesFromItsOwnScaleAfterAStop() {
+		Prefab.Create("Earth EarthBehaviour\nEarth/Roma Image CanvasGroup");
+		EngineHost.Step();
+		EarthBehaviour earth = EarthBehaviour.GetInstance();
+		earth.SetAttrs("Roma", 1f);
+		Transform point = GameObject.Find("Earth/Roma").transform;
+
+		earth.StartShowPoint(true);
+		EngineHost.Run(0.3f);
+		earth.StartShowPoint(false);
+		Assert.Equal(Vector3.one, point.localScale);
+		earth.StartShowPoint(true);
+		EngineHost.Run(0.5f);
+		Assert.Equal(5f, point.localScale.x, 3);
 	}
 
 	[Fact]

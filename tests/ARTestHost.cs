@@ -18,6 +18,13 @@ public abstract class ARTestHost : TestHost {
 
 	protected static AudioSource Channel(string name) => Find<AudioSource>("MainCamera/" + name);
 
+	/// <summary>The back key, held for one frame.</summary>
+	protected static void Escape() {
+		Input.SetKey(KeyCode.Escape, true);
+		EngineHost.Step();
+		Input.SetKey(KeyCode.Escape, false);
+	}
+
 	/// <summary>Records an integer of an Animator as it changes, frame by frame.</summary>
 	public class ParameterRecorder : MonoBehaviour {
 		public Animator animator;

@@ -126,5 +126,7 @@ ParisAR/Portal_04/Sparks ParticleSystem");
 	public static readonly string PIRINEOS = Stop("PirineosAR", "Pirineos", true, false, @"
 PirineosAR/Wood MeshRenderer
 PirineosAR/Fire ParticleSystem
-PirineosAR/FelizNavidad Image");
+PirineosAR/FelizNavidad Image
+PirineosAR/Particles_Portal
+PirineosAR/Particles_Portal/Sparks ParticleSystem");
 }

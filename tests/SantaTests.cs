@@ -137,9 +137,50 @@ public class SantaTests : ARTestHost {
 		EngineHost.Run(4f);
 		Assert.Equal(0.031f, GameObject.Find("MannekenPis").transform.localScale.x, 4);
 
-		// The scene ends when the narration has played, timed from the first start: the stop kept that wait.
+		// The scene ends when the narration has played, timed from the new start: the stop ended the first wait.
 		Assert.True(EngineHost.RunUntil(() => Scene == "Start", 25));
-		AssertGestures(5, 0, 3, 0, 2, 0);
+		AssertGestures(5, 0, 3, 0, 2, 0, 19);
+	}
+
+	[Theory]
+	[InlineData("3_2")]
+	[InlineData("3_4")]
+	public void AStopDuringTheWalkEndsTheFootstepsAndEveryTimer(string key) {
+		if (key == "3_2") Play(key, "BruselasAR", Bundles.BRUSELAS, SantaSounds("Bruselas", 45, PHOTOS));
+		else Play(key, "PirineosAR", Bundles.PIRINEOS, SantaSounds("Pirineos"));
+		EngineHost.Run(3.4f);
+		Assert.Equal("FootstepsSnow", Channel("PapaNoel").clip.name);
+		Assert.True(Channel("PapaNoel").isPlaying);
+
+		Escape();
+		Assert.False(Channel("PapaNoel").isPlaying);
+		EngineHost.Run(50f);
+		Assert.Equal("SantaClausAR", Scene);
+		Assert.False(Channel("PapaNoel").isPlaying);
+		Assert.True(Santa.localScale.x < 1e-3f);
+		Assert.Null(GameObject.Find("AllGifts"));
+	}
+
+	[Fact]
+	public void PragaStopHidesTheDizzyEffectAndTheTramAndAStartRunsThemAgain() {
+		Play("3_1", "PragaAR", Bundles.PRAGA, SantaSounds("Praga", ("Assets/Audios/tranvia.mp3", Wav(2))));
+		EngineHost.Run(20.5f);
+		Assert.True(GameObject.Find("DizzyEffect").activeSelf);
+		Escape();
+		Assert.Null(GameObject.Find("DizzyEffect"));
+
+		// Started again, the tram crosses 6 to 7 s in; stopped, it is hidden.
+		ControllerSantaClaus_1.GetInstance().StartPresentation();
+		EngineHost.Run(7.5f);
+		Assert.True(GameObject.Find("StreetCar").activeSelf);
+		Escape();
+		Assert.Null(GameObject.Find("StreetCar"));
+
+		// The photos come again at 15 s, and a second load finds its objects though they are hidden.
+		ControllerSantaClaus_1.GetInstance().StartPresentation();
+		EngineHost.Run(16.5f);
+		Assert.Equal(1f, Find<CanvasGroup>("ImagesBackground").alpha);
+		ControllerSantaClaus_1.GetInstance().LoadScene();
 	}
 
 	[Fact]

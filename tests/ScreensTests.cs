@@ -100,6 +100,9 @@ public class ScreensTests : TestHost {
 		Assert.Equal(1f, Find<Image>("SantaClaus/Paths/0-1").fillAmount);
 		Assert.Equal(1f, Find<Image>("SantaClaus/Paths/1-2").fillAmount);
 		Assert.Equal(0f, Find<Image>("SantaClaus/Paths/2-3").fillAmount);
+		// Enabled again, a pulsing point starts over from its own scale.
+		GUIEntirePathPoints.GetInstance().SetPointsListEnable(new System.Collections.Generic.List<int> { 2, 1, 0 });
+		Assert.Equal(Vector3.one, GameObject.Find("SantaClaus/Points/1").transform.localScale);
 
 		Host.Press("SantaClaus/Points/3");
 		EngineHost.Step();

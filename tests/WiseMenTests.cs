@@ -148,6 +148,55 @@ public class WiseMenTests : ARTestHost {
 	}
 
 	[Fact]
+	public void RomaStopEndsThePortalTheSenatorTheVideoAndTheGifts() {
+		Play("1_3", "RomaAR", WiseMenBundles.ROMA);
+		GameObject.Find("SenatorInfo").transform.localScale = Vector3.one * 2;
+		// At 1.7 s the portal is open and the senator grows.
+		EngineHost.Run(1.6f);
+		Assert.True(Channel("Portal").isPlaying);
+		Escape();
+		Assert.False(Channel("Portal").isPlaying);
+		Assert.Null(GameObject.Find("Particles_Portal/Sparks"));
+		EngineHost.Run(1f);
+		Assert.False(Find<Animator>("Senator").GetBool("Talk"));
+		Assert.False(Channel("Speaker").isPlaying);
+
+		// At 26 s the video plays and the gifts spin.
+		ControllerWiseMen_3.GetInstance().StartPresentation();
+		EngineHost.Run(26f);
+		MediaPlayerCtrl video = Find<MediaPlayerCtrl>("RomaAR/VideoManager");
+		Assert.True(video.isPlaying);
+		Escape();
+		Assert.False(video.isPlaying);
+		Assert.Null(GameObject.Find("RomaAR/VideoManager"));
+		Transform gifts = GameObject.Find("CenterGifts").transform;
+		Quaternion turn = gifts.localRotation;
+		EngineHost.Run(0.5f);
+		Assert.True(gifts.localScale.x < 1e-3f);
+		Assert.Equal(turn, gifts.localRotation);
+
+		ControllerWiseMen_3.GetInstance().StartPresentation();
+		EngineHost.Run(17f);
+		Assert.Single(Object.FindObjectsOfType<MediaPlayerCtrl>());
+	}
+
+	[Fact]
+	public void ParisStopEndsTheHeartsPulseAndAStartRunsThePhotosAgain() {
+		Play("1_4", "ParisAR", WiseMenBundles.PARIS, ("Assets/Sprites/0.png", "png"), ("Assets/Sprites/1.png", "png"));
+		// At 11 s the heart pulses and the photo is the missing "3".
+		EngineHost.Run(10.9f);
+		Assert.Null(Find<Image>("ImagesBackground").overrideSprite);
+		Escape();
+		Vector3 heart = GameObject.Find("Heart").transform.localScale;
+		EngineHost.Run(0.3f);
+		Assert.Equal(heart, GameObject.Find("Heart").transform.localScale);
+
+		ControllerWiseMen_4.GetInstance().StartPresentation();
+		EngineHost.Run(1.2f);
+		Assert.Equal("0", Find<Image>("ImagesBackground").overrideSprite?.name);
+	}
+
+	[Fact]
 	public void Paris() {
 		Play("1_4", "ParisAR", WiseMenBundles.PARIS, ("Assets/Sprites/0.png", "png"), ("Assets/Sprites/1.png", "png"));
 		EngineHost.Run(0.6f);
@@ -170,8 +219,12 @@ public class WiseMenTests : ARTestHost {
 	[Fact]
 	public void Pirineos() {
 		Play("1_5", "PirineosAR", WiseMenBundles.PIRINEOS);
+		Assert.False(GameObject.Find("PirineosAR").transform.Find("Particles_Portal").GetChild(0).gameObject.activeSelf);
 		StopThenStartAgain(ControllerWiseMen_5.GetInstance().StartPresentation, 0.55f);
 		Assert.Equal("WiseMen_Pirineos", Channel("Speaker").clip.name);
+		// The portal opens at 0.5 s; the fire waits for its own time.
+		Assert.True(Find<ParticleSystem>("Particles_Portal/Sparks").isPlaying);
+		Assert.Null(GameObject.Find("Fire"));
 
 		AssertCamelWalks(0, 9.5f, 6f);
 		// The fire is lit at 18 s; "Feliz Navidad" fills 7 s before the narration's end, then the presentation stops.
@@ -192,6 +245,22 @@ public class WiseMenTests : ARTestHost {
 		Assert.Equal(VGuideController.OPEN_ARMS, VGuideController.GetIdFromAnim("OPEN_ARMS"));
 		Assert.Equal(VGuideController.TURN_LEFT, VGuideController.GetIdFromAnim("TURN_LEFT"));
 		Assert.Equal(-1, VGuideController.GetIdFromAnim("DANCE"));
+	}
+
+	[Fact]
+	public void GuideStopsTalkingWhenItsGesturesAreStopped() {
+		VGuideBehaviour guide = Prefab.Create("MaleCharacter VGuideBehaviour Animator").GetComponent<VGuideBehaviour>();
+		Animator animator = Find<Animator>("MaleCharacter");
+		guide.SetAnimationsList(new List<AnimInfo> { new AnimInfo(VGuideController.OPEN_ARMS, 0f, 5f) });
+
+		guide.PlayAnimations(true);
+		Assert.True(animator.GetBool("Talk"));
+		guide.PlayAnimations(false);
+		Assert.False(animator.GetBool("Talk"));
+		guide.PlayAnimations(true);
+		EngineHost.Run(1f);
+		guide.StopAnimationSentence();
+		Assert.False(animator.GetBool("Talk"));
 	}
 
 	[Fact]
