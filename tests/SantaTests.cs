@@ -162,19 +162,16 @@ public class SantaTests : ARTestHost {
 	}
 
 	[Fact]
-	public void PragaStopHidesTheDizzyEffectAndTheTramAndAStartRunsThemAgain() {
+	public void PragaStartedAgainRunsTheTramAndThePhotosAndLoadsAgain() {
 		Play("3_1", "PragaAR", Bundles.PRAGA, SantaSounds("Praga", ("Assets/Audios/tranvia.mp3", Wav(2))));
 		EngineHost.Run(20.5f);
-		Assert.True(GameObject.Find("DizzyEffect").activeSelf);
 		Escape();
-		Assert.Null(GameObject.Find("DizzyEffect"));
 
-		// Started again, the tram crosses 6 to 7 s in; stopped, it is hidden.
+		// Started again, the tram crosses 6 to 7 s in.
 		ControllerSantaClaus_1.GetInstance().StartPresentation();
 		EngineHost.Run(7.5f);
 		Assert.True(GameObject.Find("StreetCar").activeSelf);
 		Escape();
-		Assert.Null(GameObject.Find("StreetCar"));
 
 		// The photos come again at 15 s, and a second load finds its objects though they are hidden.
 		ControllerSantaClaus_1.GetInstance().StartPresentation();

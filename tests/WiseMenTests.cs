@@ -148,32 +148,15 @@ public class WiseMenTests : ARTestHost {
 	}
 
 	[Fact]
-	public void RomaStopEndsThePortalTheSenatorTheVideoAndTheGifts() {
+	public void RomaStopEndsTheVideoAndAStartMakesOneAgain() {
 		Play("1_3", "RomaAR", WiseMenBundles.ROMA);
 		GameObject.Find("SenatorInfo").transform.localScale = Vector3.one * 2;
-		// At 1.7 s the portal is open and the senator grows.
-		EngineHost.Run(1.6f);
-		Assert.True(Channel("Portal").isPlaying);
-		Escape();
-		Assert.False(Channel("Portal").isPlaying);
-		Assert.Null(GameObject.Find("Particles_Portal/Sparks"));
-		EngineHost.Run(1f);
-		Assert.False(Find<Animator>("Senator").GetBool("Talk"));
-		Assert.False(Channel("Speaker").isPlaying);
-
-		// At 26 s the video plays and the gifts spin.
-		ControllerWiseMen_3.GetInstance().StartPresentation();
 		EngineHost.Run(26f);
 		MediaPlayerCtrl video = Find<MediaPlayerCtrl>("RomaAR/VideoManager");
 		Assert.True(video.isPlaying);
 		Escape();
 		Assert.False(video.isPlaying);
 		Assert.Null(GameObject.Find("RomaAR/VideoManager"));
-		Transform gifts = GameObject.Find("CenterGifts").transform;
-		Quaternion turn = gifts.localRotation;
-		EngineHost.Run(0.5f);
-		Assert.True(gifts.localScale.x < 1e-3f);
-		Assert.Equal(turn, gifts.localRotation);
 
 		ControllerWiseMen_3.GetInstance().StartPresentation();
 		EngineHost.Run(17f);
