@@ -46,9 +46,7 @@ public class SantaTests : ARTestHost {
 
 	/// <summary>Escape stops the presentation in the middle; starting it again begins at state 0, whose music fades in anew.</summary>
 	private static void StopThenStartAgain(Action startPresentation, float musicAfter) {
-		Input.SetKey(KeyCode.Escape, true);
-		EngineHost.Step();
-		Input.SetKey(KeyCode.Escape, false);
+		Escape();
 		Assert.True(Santa.localScale.x < 1e-3f);
 		EngineHost.Run(3.5f);
 		startPresentation();

@@ -27,9 +27,7 @@ public class WiseMenTests : ARTestHost {
 
 	/// <summary>Escape stops the presentation in the middle; starting it again begins at state 0, whose narration plays anew.</summary>
 	private static void StopThenStartAgain(System.Action startPresentation, float speechAfter) {
-		Input.SetKey(KeyCode.Escape, true);
-		EngineHost.Step();
-		Input.SetKey(KeyCode.Escape, false);
+		Escape();
 		EngineHost.Run(1f);
 		Channel("Speaker").Stop();
 		startPresentation();
@@ -113,9 +111,7 @@ public class WiseMenTests : ARTestHost {
 		EngineHost.Run(4f);
 		Assert.Equal(1f, Find<CanvasGroup>("ImageCanvas/Images").alpha);
 
-		Input.SetKey(KeyCode.Escape, true);
-		EngineHost.Step();
-		Input.SetKey(KeyCode.Escape, false);
+		Escape();
 		Assert.False(video.isPlaying);
 		EngineHost.Run(0.6f);
 		Assert.Equal(0f, Find<CanvasGroup>("ImageCanvas/Images").alpha);
