@@ -281,7 +281,7 @@ public class GUIInstructions : MonoBehaviour {
 			slidesList.Add(new TutoInfo(i, I18n.GetInstance().Translate(PREFFIX_TITLE + (i)), I18n.GetInstance().Translate(PREFFIX_INSTRUCTIONS + (i)) ));
 
 			//slide button
-			GameObject buttonSlide = (GameObject) GameObject.Instantiate(Resources.Load<GameObject>("Prefabs" + "/" + GUI_SLIDEBUTTON));
+			GameObject buttonSlide = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs" + "/" + GUI_SLIDEBUTTON));
 			// The button name is the slide index, which LoadActionButtons parses back to an int.
 			buttonSlide.name = i.ToString();
 			buttonSlide.transform.SetParent(slidesListGO.transform, false);

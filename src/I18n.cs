@@ -90,7 +90,7 @@ public class I18n {
 			string[] splitLabel = currentLine.Split(new char[]{SEPARATOR}); 
 
 			//Guardamos el par en el diccionario de labels
-			labels[splitLabel[0].ToString().Trim()] = splitLabel[1].ToString().Trim(); 
+			labels[splitLabel[0].Trim()] = splitLabel[1].Trim(); 
 		}
 	}
 
@@ -105,8 +105,7 @@ public class I18n {
 				Debug.LogError ("ERROR: I18N: labels list is EMPTY");
 				return null;
 			}
-			bool key_finded = labels.ContainsKey (key);
-			if (key_finded) {
+			if (labels.ContainsKey (key)) {
 				return labels [key];		
 			}
 

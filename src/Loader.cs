@@ -214,13 +214,13 @@ public class Loader {
 			SetInfoProcess_InScene("Cargando componentes individuales de la escena...");
 			if(CheckLoadPrefab(nameAsset)) {
 				if(nameAsset.EndsWith(".prefab")){
-					LoadModelFromAB_InScene(MonoBehaviour.Instantiate (ab.LoadAsset<GameObject> (nameAsset)) as GameObject);
+					LoadModelFromAB_InScene(MonoBehaviour.Instantiate (ab.LoadAsset<GameObject> (nameAsset)));
 				} else if(nameAsset.Contains("/audios")) {
-					AudioManager.GetInstance().SetAudioInList(ab.LoadAsset<AudioClip> (nameAsset) as AudioClip);
+					AudioManager.GetInstance().SetAudioInList(ab.LoadAsset<AudioClip> (nameAsset));
 				} else if(nameAsset.EndsWith(".mat")) {
-					ControllerARPresentation.GetInstance().LoadMaterial_FromAB(ab.LoadAsset<Material>(nameAsset) as Material);
+					ControllerARPresentation.GetInstance().LoadMaterial_FromAB(ab.LoadAsset<Material>(nameAsset));
 				} else if(nameAsset.Contains("/sprites")) {
-					ControllerARPresentation.GetInstance().LoadSprite_FromAB(ab.LoadAsset<Sprite>(nameAsset) as Sprite);
+					ControllerARPresentation.GetInstance().LoadSprite_FromAB(ab.LoadAsset<Sprite>(nameAsset));
 				}
 			}
 		}
