@@ -40,11 +40,11 @@ public class SenatorAnimatorController {
             currentBlink++;
 
         GetAnim().SetInteger("Blink", currentBlink);
-        GetAnim().SetInteger("Specific", 0);
+        GetAnim().SetInteger("Specific", NOTHING);
     }
 
-    public static void Talk(bool a) {
-        GetAnim().SetBool("Talk", a);
+    public static void Talk(bool value) {
+        GetAnim().SetBool("Talk", value);
     }
 
     public static bool isTalking() {
@@ -52,27 +52,27 @@ public class SenatorAnimatorController {
     }
 
     public static void Nothing() {
-        GetAnim().SetInteger("Specific", 0);
+        GetAnim().SetInteger("Specific", NOTHING);
     }
 
     public static void Salute() {
-        GetAnim().SetInteger("Specific", 1);
+        GetAnim().SetInteger("Specific", SALUTE);
     }
 
     public static void PointTheGround() {
-        GetAnim().SetInteger("Specific", 2);
+        GetAnim().SetInteger("Specific", POINTGROUND);
     }
 
     public static void FingerUp() {
-        GetAnim().SetInteger("Specific", 3);
+        GetAnim().SetInteger("Specific", FINGER_UP);
     }
 
     public static void PointBack() {
-        GetAnim().SetInteger("Specific", 4);
+        GetAnim().SetInteger("Specific", POINTS_BACK);
     }
 
     public static void ArmsWide() {
-        GetAnim().SetInteger("Specific", 5);
+        GetAnim().SetInteger("Specific", ARMS_WIDE);
     }
 
     /// <summary>
@@ -82,8 +82,8 @@ public class SenatorAnimatorController {
         GetAnim().SetInteger("Specific", 6);
     }
 
-    public static void ChangeState(int a) {
-        GetAnim().SetInteger("Specific", a);
+    public static void ChangeState(int value) {
+        GetAnim().SetInteger("Specific", value);
     }
 
 }
