@@ -12,7 +12,7 @@ using UnityEngine.SceneManagement;
 public class ControllerWiseMen_0 : MonoBehaviour {
 
 	private const float TIME_SHOW_EARTH = 4.0f;
-	private const string NAME_AUDIO = "Oriente";
+	private const string NAME_POINT = "Oriente";
 	private const string PORTAL = "Portal_04";
 
 	private const string LOGO_MITEVIA = "LogoMitevia";
@@ -47,7 +47,7 @@ public class ControllerWiseMen_0 : MonoBehaviour {
 		// Load Camels script
 		ControllerCamels.GetInstance ().LoadComponents ();
 
-		// Delayed for the same reason as in the Santa scenes; here the globe gets NAME_AUDIO
+		// Delayed for the same reason as in the Santa scenes; here the globe gets NAME_POINT
 		// ("Oriente") as its place name.
 		Invoke ("SetAttrsEarthBehaviour", 1.0f);
 
@@ -57,7 +57,7 @@ public class ControllerWiseMen_0 : MonoBehaviour {
 		
 	}
 	public void SetAttrsEarthBehaviour () {
-		EarthBehaviour.GetInstance ().SetAttrs (NAME_AUDIO, 0.089f);
+		EarthBehaviour.GetInstance ().SetAttrs (NAME_POINT, 0.089f);
 	}
 	
 	// Mirar en el principio cual es la escala actual de los Renders para saber en que escala volver a ponerlo en caso de desactivarse en el escaneo

@@ -9,9 +9,6 @@ using UnityEngine;
 public class ControllerWiseMen_3 : MonoBehaviour
 {
     #region GLOBALS
-    /// <summary>
-    /// Also the base for the image delay: 2.0 * 4.5 = 9 seconds.
-    /// </summary>
     private const float TIME_SHOW_EARTH = 2.0f;
     private const float TIME_ANIM_GIFT = 0.2f;
     /// <summary>
@@ -247,7 +244,7 @@ public class ControllerWiseMen_3 : MonoBehaviour
     IEnumerator ShowImages_CO()
     {
         // SHOW IMAGES
-        yield return new WaitForSeconds(TIME_SHOW_EARTH * 4.5f);
+        yield return new WaitForSeconds(9.0f);
 
         imageCanvas.Show(true, true);
         imageCanvas.StarRot(true);
@@ -284,8 +281,7 @@ public class ControllerWiseMen_3 : MonoBehaviour
 
         // SHOW POINT
         EarthBehaviour.GetInstance().Show(true, true);
-        // Uses the gift tween time only as a 0.2 s gap between showing the globe and its point.
-        yield return new WaitForSeconds(TIME_ANIM_GIFT);
+        yield return new WaitForSeconds(0.2f);
         EarthBehaviour.GetInstance().StartShowPoint(true);
 
         // WAIT TIME UNTIL HIDE POINT
@@ -321,7 +317,7 @@ public class ControllerWiseMen_3 : MonoBehaviour
 
                 Go.killAllTweensWithTarget(videoMangerGO.transform);
                 // Grows to scale 2 over 0.2 s and plays only when that tween completes.
-                Go.to(videoMangerGO.transform, TIME_ANIM_GIFT,
+                Go.to(videoMangerGO.transform, 0.2f,
                     new GoTweenConfig().scale(2f, false)
                     .onComplete(
                         obj =>
@@ -408,7 +404,7 @@ public class ControllerWiseMen_3 : MonoBehaviour
     {
         yield return new WaitForSeconds(timeWait);
         ControllerCamels.GetInstance().Show(index, true, true);
-        yield return new WaitForSeconds(TIME_ANIM_GIFT);
+        yield return new WaitForSeconds(0.2f);
         ControllerCamels.GetInstance().WalkDistance(index, 4.0f);
     }
 

@@ -262,7 +262,7 @@ public class ControllerWiseMen_4 : MonoBehaviour
     {
         yield return new WaitForSeconds(TIME_SHOW_EARTH);
         EarthBehaviour.GetInstance().Show(true, withAnim: true);
-        yield return new WaitForSeconds(TIME_ANIM_HEART);
+        yield return new WaitForSeconds(0.2f);
         EarthBehaviour.GetInstance().StartShowPoint(true);
         yield return new WaitForSeconds(3f);
         Debug.LogWarning("ShowEarthPoint");
@@ -324,7 +324,7 @@ public class ControllerWiseMen_4 : MonoBehaviour
     {
         yield return new WaitForSeconds(timeWait);
         ControllerCamels.GetInstance().Show(index, true, true);
-        yield return new WaitForSeconds(TIME_ANIM_HEART);
+        yield return new WaitForSeconds(0.2f);
         ControllerCamels.GetInstance().WalkDistance(index, 4f);
     }
 

@@ -172,7 +172,7 @@ public class ControllerWiseMen_5 : MonoBehaviour
     {
         yield return new WaitForSeconds(TIME_SHOW_EARTH);
         EarthBehaviour.GetInstance().Show(true, withAnim: true);
-        yield return new WaitForSeconds(TIME_ANIM_FIRE);
+        yield return new WaitForSeconds(0.2f);
         EarthBehaviour.GetInstance().StartShowPoint(true);
         yield return new WaitForSeconds(3);
         Debug.LogWarning("ShowEarthPoint");
@@ -227,7 +227,7 @@ public class ControllerWiseMen_5 : MonoBehaviour
     {
         yield return new WaitForSeconds(timeWait);
         ControllerCamels.GetInstance().Show(index, true, true);
-        yield return new WaitForSeconds(TIME_ANIM_FIRE);
+        yield return new WaitForSeconds(0.2f);
         // The camels walk 6 units in this scene.
         ControllerCamels.GetInstance().WalkDistance(index, 6f);
     }
