@@ -28,7 +28,7 @@ public class GUILoaderComponents : MonoBehaviour {
 
 		instance = this;
 
-		this.cgPanel = base.gameObject.GetComponent<CanvasGroup>();
+		this.cgPanel = gameObject.GetComponent<CanvasGroup>();
 		
 		this.nameToLoad = GameObject.Find(NAME_ELEMENT).GetComponent<Text>();
 		this.infoProcess = GameObject.Find(INFO_PROCESS).GetComponent<Text>();	
