@@ -42,19 +42,19 @@ public class GUIPathPoints : MonoBehaviour {
 		cgList = new Dictionary<string, CanvasGroup>();
 
 		//main panel
-		cgList[MAIN] = GameObject.Find(base.gameObject.name).GetComponent<CanvasGroup>();
+		cgList[MAIN] = GameObject.Find(gameObject.name).GetComponent<CanvasGroup>();
 
 		//Santa Claus panel
-		cgList[SANTA_CLAUS] = GameObject.Find(base.gameObject.name + "/SantaClaus").GetComponent<CanvasGroup>();
+		cgList[SANTA_CLAUS] = GameObject.Find(gameObject.name + "/SantaClaus").GetComponent<CanvasGroup>();
 
 		//Wise Men panel
-		cgList[WISE_MEN] = GameObject.Find(base.gameObject.name + "/WiseMen").GetComponent<CanvasGroup>();
+		cgList[WISE_MEN] = GameObject.Find(gameObject.name + "/WiseMen").GetComponent<CanvasGroup>();
 
 		//parse current point from assetbundle name
 		currentPoint =  Utils.ASSETBUNDLE_DOWNLOAD.Split('_')[1].Trim();
 
 		//only santaclaus points and lines
-		maxNumPoints = GameObject.Find(base.gameObject.name + "/SantaClaus/Points").GetComponentsInChildren<Image>().Length;
+		maxNumPoints = GameObject.Find(gameObject.name + "/SantaClaus/Points").GetComponentsInChildren<Image>().Length;
 	}
 
 	/*
@@ -114,7 +114,7 @@ public class GUIPathPoints : MonoBehaviour {
 	 * */
 	public void ResetPathLines(string name){
 
-		Image[] pathList = GameObject.Find(base.gameObject.name + "/"  + name + "/Paths").GetComponentsInChildren<Image>();
+		Image[] pathList = GameObject.Find(gameObject.name + "/"  + name + "/Paths").GetComponentsInChildren<Image>();
 
 		foreach (Image img in pathList) {
 
@@ -133,7 +133,7 @@ public class GUIPathPoints : MonoBehaviour {
 			pointGO = GUIPathPoints.WISE_MEN ;
 		}
 
-		Image[] pointList = GameObject.Find(base.gameObject.name + "/"  + pointGO + "/Points").GetComponentsInChildren<Image>();
+		Image[] pointList = GameObject.Find(gameObject.name + "/"  + pointGO + "/Points").GetComponentsInChildren<Image>();
 
 		float alpha = 1f;
 
@@ -152,7 +152,7 @@ public class GUIPathPoints : MonoBehaviour {
 
 					Go.killAllTweensWithTarget(img.gameObject.transform);
 					// Scale factor 1.5 in a ping-pong loop every 0.5 s.
-					Go.to(img.gameObject.transform, 0.5f, new GoTweenConfig().scale(img.gameObject.transform.localScale * TIME_ANIM_PATH).setIterations(-1, GoLoopType.PingPong));
+					Go.to(img.gameObject.transform, 0.5f, new GoTweenConfig().scale(img.gameObject.transform.localScale * 1.5f).setIterations(-1, GoLoopType.PingPong));
 				}
 			}
 			else{
@@ -189,8 +189,8 @@ public class GUIPathPoints : MonoBehaviour {
 			for(int i = int.Parse(currentPoint); i > 0; i--){
 
 				Debug.LogWarning(maxNumPoints);
-				Debug.LogWarning(base.gameObject.name + "/"  + pointGO + "/Paths/" + (i - 1) + "-" + i);
-				Image img = GameObject.Find(base.gameObject.name + "/"  + pointGO + "/Paths/" + (i - 1) + "-" + i).GetComponent<Image>();
+				Debug.LogWarning(gameObject.name + "/"  + pointGO + "/Paths/" + (i - 1) + "-" + i);
+				Image img = GameObject.Find(gameObject.name + "/"  + pointGO + "/Paths/" + (i - 1) + "-" + i).GetComponent<Image>();
 				
 				img.fillAmount = 1f;		
 			}
@@ -210,7 +210,7 @@ public class GUIPathPoints : MonoBehaviour {
 			
 			//add anim, on the path of this scene's route
 			string pointGO = Utils.GetCurrentScene().Equals("WiseMenAR") ? GUIPathPoints.WISE_MEN : GUIPathPoints.SANTA_CLAUS;
-			GameObject go = GameObject.Find(base.gameObject.name + "/"  + pointGO + "/Paths/" + currentPoint + "-" + (int.Parse(currentPoint) + 1));
+			GameObject go = GameObject.Find(gameObject.name + "/"  + pointGO + "/Paths/" + currentPoint + "-" + (int.Parse(currentPoint) + 1));
 
 			if(go != null){
 				
