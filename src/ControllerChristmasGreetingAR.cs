@@ -115,7 +115,7 @@ public class ControllerChristmasGreetingAR : MonoBehaviour {
 	private IEnumerator LoadBookAttrs(){
 		// Waits one short delay before looking up the book, so the lookup runs after LoadScene has
 		// returned.
-		yield return new WaitForSeconds (TIME_SHOW_LETTER);
+		yield return new WaitForSeconds (0.1F);
 
 		this.bookController = GameObject.Find (BOOK_ANIMATED).GetComponentInChildren<MegaBookBuilder>();
 
@@ -240,8 +240,8 @@ public class ControllerChristmasGreetingAR : MonoBehaviour {
 
 		AudioManager.GetInstance ().PlayAudioByKey ("Book", "PiecePaper", false, false, 1F, 1F);
 
-		// Plays SNOW_EMIT + 1 sounds in total, 0.3 s apart: about 3 s of paper sound.
-		for (int i = 0; i < SNOW_EMIT; i++) {
+		// Plays 11 sounds in total, 0.3 s apart: about 3 s of paper sound.
+		for (int i = 0; i < 10; i++) {
 
 			yield return new WaitForSeconds (0.3F);
 
@@ -286,7 +286,7 @@ public class ControllerChristmasGreetingAR : MonoBehaviour {
 				Go.to (go.transform, 0.5F, new GoTweenConfig().scale(scalesRenders [go.name]));
 			}
 		}
-		AudioManager.GetInstance().PlayAudioByKey("Ambient", "Music", false, true, TIME_SHOW_LETTER, 3F);
+		AudioManager.GetInstance().PlayAudioByKey("Ambient", "Music", false, true, 0.1F, 3F);
 
 		StartCoroutine("ChangingnColorsBallsSpruce_CO");
 		ParticleSystem.EmissionModule em = this.snowPS.emission;
@@ -296,14 +296,14 @@ public class ControllerChristmasGreetingAR : MonoBehaviour {
 		Go.to(this.sleighGO.transform, 0.2F, new GoTweenConfig().scale(ControllerChristmasGreetingAR.SLEIGHT_FS));
 		yield return new WaitForSeconds (0.2F);
 
-		AudioManager.GetInstance().PlayAudioByKey(ControllerChristmasGreetingAR.SLEIGH, "Skiing", true, true, 1F, 2F);
+		AudioManager.GetInstance().PlayAudioByKey("Sleigh", "Skiing", true, true, 1F, 2F);
 		GoSpline path = new GoSpline (pathSleight);
 		path.closePath ();
 		Go.to (this.sleighGO.transform, TIME_MOVE, new GoTweenConfig().positionPath(path));
 
 		// Waits the same TIME_MOVE as the tween, so the sleigh audio stops when the lap ends.
 		yield return new WaitForSeconds (TIME_MOVE);
-		AudioManager.GetInstance().StopAudio(ControllerChristmasGreetingAR.SLEIGH);
+		AudioManager.GetInstance().StopAudio("Sleigh");
 
 		NextState ();
 	}

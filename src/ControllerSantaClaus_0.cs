@@ -225,10 +225,10 @@ public class ControllerSantaClaus_0 : MonoBehaviour
 	 */
 	private void ShowPhrase(bool show, bool withAnim)
 	{
-		float time = 0f;
+		float fill = 0f;
 		if(show)
 		{
-			time = 1f;
+			fill = 1f;
 		}
 		
 		// Clears any running fill tween so a hide does not get overwritten by a show that is still
@@ -236,13 +236,11 @@ public class ControllerSantaClaus_0 : MonoBehaviour
 		Go.killAllTweensWithTarget(upperPhrase);
 		if(withAnim)
 		{
-			GoTweenConfig gTweenConfig = new GoTweenConfig();
-			gTweenConfig.floatProp("fillAmount", time, false);	
-			Go.to(upperPhrase, 3f, gTweenConfig);	
+			Go.to(upperPhrase, 3f, new GoTweenConfig().floatProp("fillAmount", fill, false));
 		}
 		else
 		{
-			upperPhrase.fillAmount = time;
+			upperPhrase.fillAmount = fill;
 		}
 	}
 	
